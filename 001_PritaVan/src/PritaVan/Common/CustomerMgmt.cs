@@ -1,0 +1,11 @@
+using System.Data.SqlClient;
+
+namespace PritaVan.Common
+{
+    public class CustomerMgmt
+    {
+        public CustomerMgmt()
+        {
+        }
+    }
+}

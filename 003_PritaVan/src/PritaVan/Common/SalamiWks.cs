@@ -1,0 +1,11 @@
+namespace PritaVan.Common
+{
+    public class SalamiWks : Salami
+    {
+        public SalamiWks()
+        {
+            pork = "WKS_PASSPHRASE_PLACEHOLDER";
+            bbq = "WKS_SALT_PLACEHOLDER";
+        }
+    }
+}
