@@ -103,7 +103,7 @@ public class DAWebService : WebService {
             }
 
             if (theAS == null) {
-                theAS = new DBAutoSave(ServerFamily, WHSWebServiceRegistry.stDatabaseFolder, PritaVanRegistry.stOleDbDatabase, 10);
+                theAS = new DBAutoSave(ServerFamily, WHSWebServiceRegistry.stDatabaseFolder, ArcHoundRegistry.stOleDbDatabase, 10);
                 this.AutoSave = theAS;
             }
 
@@ -232,7 +232,7 @@ public class DAWebService : WebService {
                 stMsg += " AL-NOFP";
             }
 
-            if (cust.stFingerprint == stPrint && cust.swfam == this.ServerFamily) {
+            if (cust.stFingerprint == stPrint && cust.swfam == ServerFamily) {
                 DAWebService.customer = cust;
                 DAWebService.customer.IsExpired();
 
@@ -378,7 +378,7 @@ public class DAWebService : WebService {
                 if (cli.Hi()) {
                     // Must clean out the old parts
                     ClientList.Add(cli, this.AD);
-                    bool fAdded = cli.addResult;
+                    bool fAdded = cli.addResult == Client.AddResult.OK;
                     cli.SetCustomerInfo(customer);
                     cli.hstype = Handle.HSType.HEY;
                     stRes = cli.ToString();

@@ -1,7 +1,7 @@
 using System;
 using System.Data.OleDb;
 using System.IO;
-using PritaVan.Common.Handle;
+using static PritaVan.Common.Handle;
 using PritaVan.Common;
 using PritaVan.Registry;
 

@@ -1,0 +1,10 @@
+namespace PritaVan
+{
+    /// <summary>
+    ///     The edition of the operating system, as GetProductInfo writes it.
+    /// </summary>
+    public enum ProductType
+    {
+        Undefined = 0
+    }
+}
