@@ -1,0 +1,13 @@
+// Stand-in for the directory search of System.DirectoryServices: the results of a search.
+using System;
+using System.Collections;
+
+namespace System.DirectoryServices
+{
+	public class SearchResultCollection : ReadOnlyCollectionBase
+	{
+		internal SearchResultCollection()
+		{
+		}
+	}
+}
