@@ -195,7 +195,7 @@ namespace PritaVan
 			{
 				this.tbxRestoreSourceFolder.Text = folderBrowserDialog1.SelectedPath;
 			}
-			if (!System.IO.Directory.Exists(tbxRestoreSourceFolder.Text) || !System.IO.File.Exists(this.tbxRestoreSourceFolder.Text + "\\data\\" + PritaVan.Registry.ArcHoundRegistry.stOleDbDatabase))
+			if (!System.IO.Directory.Exists(tbxRestoreSourceFolder.Text) || !System.IO.File.Exists(this.tbxRestoreSourceFolder.Text + "\\Data\\" + PritaVan.Registry.ArcHoundRegistry.stOleDbDatabase))
             {
                 this.PopupMessage(WHSSettings.Instance.TxText.RestoreBackupFolderHasNoDB);
                 this.btnRestoreNow.Enabled = false;
