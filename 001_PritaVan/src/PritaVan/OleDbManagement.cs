@@ -352,6 +352,9 @@ namespace PritaVan
    stSQL = "";
    stSQL += "DROP TABLE Companies; ";
    ExecSQL(UC, stSQL);
+   stSQL = "";
+   stSQL += "DROP TABLE AutoSave; ";
+   ExecSQL(UC, stSQL);
    fRetVal = true;
    return (fRetVal);
   }
@@ -435,6 +438,14 @@ namespace PritaVan
     stSQL += "Zip NVARCHAR(12), ";
     stSQL += "County NVARCHAR(50), ";
     stSQL += "Country NVARCHAR(50) ); ";
+    ExecSQL(UC, stSQL);
+
+    stSQL = "";
+    stSQL += "CREATE TABLE AutoSave ( ";
+    stSQL += "AutoSaveID INT IDENTITY CONSTRAINT AutoSaveID_pk PRIMARY KEY NOT NULL, ";
+    stSQL += "DateSaved DATETIME, ";
+    stSQL += "SWFamilyID INT, ";
+    stSQL += "Notes NVARCHAR(255) ); ";
     ExecSQL(UC, stSQL);
 
     stSQL = "";
