@@ -1047,7 +1047,7 @@ public class DAWebService : WebService {
                     FileStream fs = null;
 
                     try {
-                        string stFile = DBM.GetArchiveVaultFolderUNC().Trim(new char[] { '\\' })
+                        string stFile = DBM.GetArchiveVaultFolderUNC().TrimEnd(new char[] { '\\' })
                             + "\\" + stFN;
 
                         fs = File.Open(stFile, FileMode.Open, FileAccess.Read);
@@ -1086,7 +1086,7 @@ public class DAWebService : WebService {
                     FileStream fs = null;
 
                     try {
-                        string stFile = DBM.GetArchiveCacheFolderUNC().Trim(new char[] { '\\' })
+                        string stFile = DBM.GetArchiveCacheFolderUNC().TrimEnd(new char[] { '\\' })
                             + "\\" + stFN;
 
                         fs = File.Open(stFile, FileMode.CreateNew, FileAccess.ReadWrite);

@@ -143,7 +143,7 @@ namespace PritaVan
     stUncCachePath = string.Format(@"\\{0}\{1}", System.Environment.MachineName, CommonServerRegistry.stCacheSharedFolder);
     stLastError += x.Message;
    }
-   stUncHistoryPath = stUncHistoryPath + @"\" + CommonServerRegistry.stHistorySubFolder;
+   stUncHistoryPath = stUncVaultPath + @"\" + CommonServerRegistry.stHistorySubFolder;
    dtLastDBMod = DateTime.Now;
   }
 
