@@ -1,0 +1,85 @@
+#!/usr/bin/env bash
+# Stand-in for IIS serving the DA web service: nginx (Debian nginx-light) in front of Mono's ASP.NET
+# FastCGI server (Debian mono-fastcgi-server4), at http://localhost:PORT/DAWebService/DAWebService.asmx.
+#
+#   stubs/iis/iis.sh start|stop
+#
+#   PORT     the port nginx listens on, on 127.0.0.1 (80 by default)
+#   RUN_DIR  the run folder (run/ at the repo root by default): the service works in it, so the code's
+#            Windows paths (C:\Inetpub\...\ArcHoundStore.mdb, \\SERVER\share\...) are file names there.
+#            The site goes to RUN_DIR/DAWebService, nginx's and the FastCGI server's files to RUN_DIR/iis.
+#   MONO_REGISTRY_PATH is handed on to the service as the caller sets it (the registry it shares).
+#
+# start builds what is missing or older than its sources and, when the run folder has no database,
+# copies ArcHoundStore-Template.mdb there (made by the library example when the run folder has none).
+set -euo pipefail
+top=$(cd "$(dirname "$0")/../.." && pwd)
+PORT=${PORT:-80}
+RUN_DIR=${RUN_DIR:-$top/run}
+mkdir -p "$RUN_DIR/iis"
+RUN_DIR=$(cd "$RUN_DIR" && pwd)
+iis=$RUN_DIR/iis
+site=$RUN_DIR/DAWebService
+dll=$top/001_PritaVan/bin/Debug/net48/DAWebService.dll
+example=$top/example/bin/Debug/net48/Example.exe
+db='C:\Inetpub\wwwroot\DAWebService\App_Data\ArcHoundStore.mdb'
+template=ArcHoundStore-Template.mdb
+
+stale() {  # $1 = built file, then the source folders
+    local out=$1; shift
+    [ ! -f "$out" ] || [ -n "$(find "$@" \( -name '*.cs' -o -name '*.csproj' \) -newer "$out" -print -quit)" ]
+}
+
+stopped() {  # $1 = pid file; waits until that process is gone
+    local pid
+    [ -f "$1" ] || return 0
+    pid=$(cat "$1")
+    kill "$pid" 2>/dev/null || true
+    for _ in $(seq 50); do kill -0 "$pid" 2>/dev/null || break; sleep 0.2; done
+    rm -f "$1"
+}
+
+start() {
+    if stale "$dll" "$top/001_PritaVan" "$top/stubs/Jet" || stale "$example" "$top/example"; then
+        dotnet build "$top/example/Example.csproj" -nologo -v q
+    fi
+
+    mkdir -p "$site/bin"
+    cp "$top/001_PritaVan/site/DAWebService.asmx" "$top/001_PritaVan/site/Web.config" "$site/"
+    cp "$(dirname "$dll")"/*.dll "$site/bin/"
+
+    if [ ! -f "$RUN_DIR/$db" ]; then
+        if [ ! -f "$RUN_DIR/$template" ]; then
+            tmp=$(mktemp -d)
+            (cd "$tmp" && MONO_REGISTRY_PATH="$tmp/registry" mono "$example" >/dev/null)
+            cp "$tmp/$template" "$RUN_DIR/"
+            rm -rf "$tmp"
+        fi
+        cp "$RUN_DIR/$template" "$RUN_DIR/$db"
+    fi
+
+    sed -e "s|@PORT@|$PORT|g" -e "s|@RUN_DIR@|$RUN_DIR|g" -e "s|@USER@|$(id -un)|g" \
+        "$top/stubs/iis/nginx.conf" > "$iis/nginx.conf"
+
+    rm -f "$iis/fastcgi.socket"
+    cd "$RUN_DIR"
+    nohup fastcgi-mono-server4 --applications="/DAWebService:$site" --socket="unix:$iis/fastcgi.socket" \
+        > "$iis/fastcgi.log" 2>&1 < /dev/null &
+    echo $! > "$iis/fastcgi.pid"
+    for _ in $(seq 100); do [ -S "$iis/fastcgi.socket" ] && break; sleep 0.2; done
+
+    nginx -p "$iis" -c "$iis/nginx.conf" -e "$iis/nginx-error.log"
+    echo "http://localhost:$PORT/DAWebService/DAWebService.asmx (run folder $RUN_DIR)"
+}
+
+stop() {
+    stopped "$iis/nginx.pid"
+    stopped "$iis/fastcgi.pid"
+    rm -f "$iis/fastcgi.socket"
+}
+
+case "${1:-}" in
+    start) start ;;
+    stop) stop ;;
+    *) echo "usage: $0 start|stop" >&2; exit 2 ;;
+esac
