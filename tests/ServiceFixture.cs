@@ -1,0 +1,114 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using PritaVan.Common;
+using PritaVan.Registry;
+using Xunit;
+
+namespace PritaVan.Tests
+{
+    /// <summary>
+    /// Test helper: the DA web service as the IIS stand-in's start command (stubs/iis/iis.sh) serves it,
+    /// on a free port with a fresh run folder; stopped when the collection's tests are done. The test
+    /// process works in the run folder too, so that its Windows paths and the service's meet.
+    /// </summary>
+    public class ServiceFixture : IDisposable
+    {
+        public string stRunDir;
+        public string stUrl;
+        protected string stScript;
+        protected string stStartDir = Directory.GetCurrentDirectory();
+        protected int nPort;
+
+        public ServiceFixture()
+        {
+            stRunDir = Path.Combine(Path.GetTempPath(), "da-run-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(stRunDir);
+            Directory.SetCurrentDirectory(stRunDir);
+
+            string stTop = AppDomain.CurrentDomain.BaseDirectory;
+            while (!File.Exists(Path.Combine(stTop, "stubs", "iis", "iis.sh")))
+            {
+                stTop = Path.GetDirectoryName(stTop.TrimEnd('/'));
+            }
+            stScript = Path.Combine(stTop, "stubs", "iis", "iis.sh");
+
+            Install();
+
+            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            nPort = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            stUrl = "http://localhost:" + nPort + "/DAWebService/DAWebService.asmx";
+
+            Run("start");
+            for (int i = 0; ; i++)
+            {
+                try
+                {
+                    using (WebResponse response = WebRequest.Create(stUrl).GetResponse())
+                    {
+                        break;
+                    }
+                }
+                catch (WebException) when (i < 120)
+                {
+                    Thread.Sleep(500);
+                }
+            }
+        }
+
+        /// <summary>
+        /// What the console installer leaves for the service: the edition's folders and the trial it sets
+        /// up. Written before the start, as the service reads each registry key once (Mono's file registry
+        /// keeps a key it has loaded and does not see later changes from other processes).
+        /// </summary>
+        protected void Install()
+        {
+            WHSRegistry registry = new WHSRegistry(true);
+            registry.WriteAppFolderAndSubFolders(@"C:\Program Files\Digital ArcHound");
+            registry.WriteSharedFolderAndVaultFolder(@"D:\shares\Docs", "Docs");
+
+            Customer trial = new Customer(Handle.SWFam.WHS, Handle.HSType.HEY, new Fingerprint().ToString());
+            trial.swtype = Handle.SWType.Server;
+            trial.licstat = Customer.LicStat.NOOP;
+            trial.lictype = Customer.LicType.TEMP_LIC_15;
+            trial.Dokie(DateTime.Now);
+            registry.WriteLicense(trial.ToString());
+
+            Microsoft.Win32.Registry.LocalMachine.OpenSubKey(registry.stKeyRoot).Flush();
+            Microsoft.Win32.Registry.LocalMachine.OpenSubKey(CommonServerRegistry.stAHRegKeyCrypt + registry.stAHRegKeyTemp1).Flush();
+        }
+
+        protected void Run(string stCommand)
+        {
+            ProcessStartInfo psi = new ProcessStartInfo("bash", "\"" + stScript + "\" " + stCommand);
+            psi.UseShellExecute = false;
+            psi.EnvironmentVariables["PORT"] = nPort.ToString();
+            psi.EnvironmentVariables["RUN_DIR"] = stRunDir;
+            using (Process process = Process.Start(psi))
+            {
+                process.WaitForExit();
+                if (process.ExitCode != 0)
+                {
+                    throw new Exception("iis.sh " + stCommand + " failed; see " + Path.Combine(stRunDir, "iis"));
+                }
+            }
+        }
+
+        public void Dispose()
+        {
+            Run("stop");
+            Directory.SetCurrentDirectory(stStartDir);
+            Directory.Delete(stRunDir, true);
+        }
+    }
+
+    [CollectionDefinition("Service")]
+    public class ServiceCollection : ICollectionFixture<ServiceFixture>
+    {
+    }
+}
