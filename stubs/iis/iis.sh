@@ -41,7 +41,7 @@ stopped() {  # $1 = pid file; waits until that process is gone
 
 start() {
     if stale "$dll" "$top/001_PritaVan" "$top/stubs/Jet" || stale "$example" "$top/example"; then
-        dotnet build "$top/example/Example.csproj" -nologo -v q
+        dotnet build "$top/example/Example.csproj" -nologo -v q -clp:ErrorsOnly
     fi
 
     mkdir -p "$site/bin"
