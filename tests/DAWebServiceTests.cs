@@ -171,6 +171,16 @@ namespace PritaVan.Tests
         }
 
         [Fact]
+        public void DiskAvailabilityIsThisMachinesFreeSpaceAndVolumes()
+        {
+            long nFree = 0;
+            string stVolumes = "";
+            Assert.True(ws.GetDiskAvailabilityStats(ws.Hello(), ref nFree, ref stVolumes));
+            Assert.True(nFree > 0);
+            Assert.Contains("/ (", stVolumes);
+        }
+
+        [Fact]
         public void ActiveComputersNameTheClient()
         {
             Assert.Contains(Environment.MachineName, ws.GetActiveComputers(ws.Hello()));

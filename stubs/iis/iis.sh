@@ -11,7 +11,8 @@
 #   MONO_REGISTRY_PATH is handed on to the service as the caller sets it (the registry it shares).
 #
 # start builds what is missing or older than its sources and, when the run folder has no database,
-# copies ArcHoundStore-Template.mdb there (made by the library example when the run folder has none).
+# copies ArcHoundStore-Template.mdb there (made by the library example when the run folder has none),
+# and seeds the IIS metabase stand-in (IIS_METABASE, or RUN_DIR/IISMetabase.xml) with PORT when it has none.
 set -euo pipefail
 top=$(cd "$(dirname "$0")/../.." && pwd)
 PORT=${PORT:-80}
@@ -57,6 +58,9 @@ start() {
         fi
         cp "$RUN_DIR/$template" "$RUN_DIR/$db"
     fi
+
+    metabase=${IIS_METABASE:-$RUN_DIR/IISMetabase.xml}
+    [ -f "$metabase" ] || sed "s/@PORT@/$PORT/g" "$top/stubs/DirectoryServices/metabase.xml" > "$metabase"
 
     sed -e "s|@PORT@|$PORT|g" -e "s|@RUN_DIR@|$RUN_DIR|g" -e "s|@USER@|$(id -un)|g" \
         "$top/stubs/iis/nginx.conf" > "$iis/nginx.conf"
