@@ -37,11 +37,11 @@ namespace PritaVan.Common
                 pork = value;
             }
         }
-        protected string pork = "PASSPHRASE_PLACEHOLDER";
-        protected string bbq = "SALT_PLACEHOLDER";
+        protected string pork = "<LICENSE_PASSWORD>";
+        protected string bbq = "<LICENSE_SALT>";
         private string cornedBeef = "SHA1";
         private int porkRinds = 2;
-        private string hogsHead = "PLACEHOLDER_IV16";
+        private string hogsHead = "@1B2d3D4g5H6g7H8";
         private int porkGirth = 128;
 
         public string Seal(string plainText)

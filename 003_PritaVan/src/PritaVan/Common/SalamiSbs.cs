@@ -4,8 +4,8 @@ namespace PritaVan.Common
     {
         public SalamiSbs()
         {
-            pork = "SBS_PASSPHRASE_PLACEHOLDER";
-            bbq = "SBS_SALT_PLACEHOLDER";
+            pork = "<LICENSE_PASSWORD_SBS>";
+            bbq = "<LICENSE_SALT_SBS>";
         }
     }
 }

@@ -4,8 +4,8 @@ namespace PritaVan.Common
     {
         public SalamiWhs()
         {
-            pork = "WHS_PASSPHRASE_PLACEHOLDER";
-            bbq = "WHS_SALT_PLACEHOLDER";
+            pork = "<LICENSE_PASSWORD_WHS>";
+            bbq = "<LICENSE_SALT_WHS>";
         }
     }
 }

@@ -4,8 +4,8 @@ namespace PritaVan.Common
     {
         public SalamiWks()
         {
-            pork = "WKS_PASSPHRASE_PLACEHOLDER";
-            bbq = "WKS_SALT_PLACEHOLDER";
+            pork = "<LICENSE_PASSWORD_WKS>";
+            bbq = "<LICENSE_SALT_WKS>";
         }
     }
 }

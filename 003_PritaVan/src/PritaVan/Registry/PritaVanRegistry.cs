@@ -15,7 +15,7 @@ using Microsoft.Win32;
 
 namespace PritaVan.Registry
 {
-    public class WHSWebServiceRegistry : PritaVanRegistry
+    public class WHSWebServiceRegistry : ArcHoundRegistry
     {
         protected static string stDefaultFolder = @"C:\Inetpub\wwwroot\DAWebService";
         public static string stDatabaseFolder = @"C:\Inetpub\wwwroot\DAWebService\App_Data";
@@ -86,7 +86,7 @@ namespace PritaVan.Registry
 
     }
 
-    public class WHSClientRegistry : PritaVanRegistry
+    public class WHSClientRegistry : ArcHoundRegistry
     {
         public string stRootFolder = "";
 
@@ -143,7 +143,7 @@ namespace PritaVan.Registry
 
     }
 
-    public class SBSClientRegistry : PritaVanRegistry
+    public class SBSClientRegistry : ArcHoundRegistry
     {
         public string stRootFolder = "";
 
@@ -181,7 +181,7 @@ namespace PritaVan.Registry
 
     }
 
-    public class CommonServerRegistry : PritaVanRegistry
+    public class CommonServerRegistry : ArcHoundRegistry
     {
         public string stSharedFolderInternalPath = "";     // just a place work hold our temp value; not saved to the registry
         public static string stAHRegKeyCrypt = @"SOFTWARE\Microsoft\Cryptography";
