@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Windows.Forms;
+using Microsoft.HomeServer.HomeServerConsoleTab.ArcHound;
 
 namespace PritaVan.Common
 {

@@ -21,7 +21,7 @@ namespace Microsoft.HomeServer.HomeServerConsoleTab.ArcHound
     using System.Windows.Forms;
     using System.Windows.Forms.VisualStyles;
 
-    public class ArcHoundSettings : UserControl
+    public partial class ArcHoundSettings : UserControl
     {
         private IContainer components;
         private System.Windows.Forms.Label lblTitle;
@@ -54,13 +54,9 @@ namespace Microsoft.HomeServer.HomeServerConsoleTab.ArcHound
         private System.Windows.Forms.Label label26;
         private ComboBox ddlDefaultCategoryLanguage;
         private Button btnSetCategoriesLanguage;
+        private System.Windows.Forms.Label lblBudgetDescr;
         private WHSSettings settings;
         private IISWebSites websites;
-
-        public ArcHoundSettings()
-        {
-            this.InitializeComponent();
-        }
 
         private void ArcHoundSettings_Load(object sender, EventArgs e)
         {
@@ -283,6 +279,7 @@ namespace Microsoft.HomeServer.HomeServerConsoleTab.ArcHound
             this.label26 = new System.Windows.Forms.Label();
             this.ddlDefaultCategoryLanguage = new ComboBox();
             this.btnSetCategoriesLanguage = new Button();
+            this.lblBudgetDescr = new System.Windows.Forms.Label();
             this.panel4.SuspendLayout();
             ((ISupportInitialize) this.pictureBox2).BeginInit();
             base.SuspendLayout();
@@ -413,9 +410,14 @@ namespace Microsoft.HomeServer.HomeServerConsoleTab.ArcHound
             this.btnSetCategoriesLanguage.Name = "btnSetCategoriesLanguage";
             this.btnSetCategoriesLanguage.UseVisualStyleBackColor = true;
             this.btnSetCategoriesLanguage.Click += new EventHandler(this.btnSetCategoriesLanguage_Click);
+            manager.ApplyResources(this.lblBudgetDescr, "lblBudgetDescr");
+            this.lblBudgetDescr.BackColor = Color.Transparent;
+            this.lblBudgetDescr.ForeColor = SystemColors.ControlText;
+            this.lblBudgetDescr.Name = "lblBudgetDescr";
             manager.ApplyResources(this, "$this");
             this.AutoScaleMode = AutoScaleMode.Dpi;
             this.BackColor = Color.WhiteSmoke;
+            this.Controls.Add(this.lblBudgetDescr);
             this.Controls.Add(this.label26);
             this.Controls.Add(this.ddlDefaultCategoryLanguage);
             this.Controls.Add(this.btnSetCategoriesLanguage);
