@@ -843,15 +843,15 @@ namespace Microsoft.HomeServer.HomeServerConsoleTab.ArcHound
             s = "S-1-5-11";  //s-1-5-11 = Constant Authenticated Users
             SecurityIdentifier s1 = new SecurityIdentifier(s);
 
-            //Create a Directory Security object
-            DirectorySecurity ds = Directory.GetAccessControl(stDir);
-
             //Construct the permission set object
             FileSystemAccessRule fsaru = new FileSystemAccessRule(s1, rights, AccessControlType.Allow);
 
             //Apply the properties:
             try
             {
+                //Create a Directory Security object
+                DirectorySecurity ds = Directory.GetAccessControl(stDir);
+
                 //Add the permissions to the Directory Security Object
                 ds.SetAccessRule(fsaru);
 
