@@ -11,8 +11,9 @@
 #   MONO_REGISTRY_PATH is handed on to the service as the caller sets it (the registry it shares).
 #
 # start builds what is missing or older than its sources and, when the run folder has no database,
-# copies ArcHoundStore-Template.mdb there (made by the library example when the run folder has none),
-# and seeds the IIS metabase stand-in (IIS_METABASE, or RUN_DIR/IISMetabase.xml) with PORT when it has none.
+# copies ArcHoundStore-Template.mdb there (made by the library example when the run folder has none)
+# and into the web service's installation folder (where the console installer copies it from), and
+# seeds the IIS metabase stand-in (IIS_METABASE, or RUN_DIR/IISMetabase.xml) with PORT when it has none.
 set -euo pipefail
 top=$(cd "$(dirname "$0")/../.." && pwd)
 PORT=${PORT:-80}
@@ -25,6 +26,7 @@ dll=$top/001_PritaVan/bin/Debug/net48/DAWebService.dll
 example=$top/example/bin/Debug/net48/Example.exe
 db='C:\Inetpub\wwwroot\DAWebService\App_Data\ArcHoundStore.mdb'
 template=ArcHoundStore-Template.mdb
+websvc='\Windows Home Server\Digital ArcHound\WebService\'  # the web service's installation folder (empty Program Files)
 
 stale() {  # $1 = built file, then the source folders
     local out=$1; shift
@@ -57,6 +59,7 @@ start() {
             rm -rf "$tmp"
         fi
         cp "$RUN_DIR/$template" "$RUN_DIR/$db"
+        cp "$RUN_DIR/$template" "$RUN_DIR/$websvc$template"
     fi
 
     metabase=${IIS_METABASE:-$RUN_DIR/IISMetabase.xml}
