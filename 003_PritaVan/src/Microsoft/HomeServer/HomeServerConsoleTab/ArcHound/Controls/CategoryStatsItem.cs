@@ -102,7 +102,7 @@ namespace Microsoft.HomeServer.HomeServerConsoleTab.ArcHound.Controls
             this.lblStatNum1.ForeColor = System.Drawing.Color.RoyalBlue;
             this.lblStatNum1.Location = new System.Drawing.Point(220, 1);
             this.lblStatNum1.Name = "lblStatNum1";
-            this.lblStatNum1.Size = new System.Drawing.Size(37, 16);
+            this.lblStatNum1.Size = new System.Drawing.Size(37, 17);
             this.lblStatNum1.TabIndex = 31;
             this.lblStatNum1.Text = "0";
             this.lblStatNum1.TextAlign = System.Drawing.ContentAlignment.MiddleRight;
