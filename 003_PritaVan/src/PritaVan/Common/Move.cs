@@ -195,14 +195,14 @@ namespace PritaVan.Common
             try
             {
                 //See if data dir is subfolder of doc dir., if so we can try database move as well as other files.  
-                string stVaultPath = this.stSourceDir.ToLower().Replace(@"\" + CommonServerRegistry.stVaultSubFolder.ToLower(), "");
-                // If the source path lacks the subfolder, stVaultPath is just the lowercased
-                // source, so its files are copied a second time. For "D:\A\<subfolder>" the result
-                // is "d:\a".
-                string stDestVaultPath = this.stDestDir.ToLower().Replace(@"\" + CommonServerRegistry.stVaultSubFolder.ToLower(), "");
+                // The folder names keep their case: where names are case-sensitive, a lowercased
+                // path names no folder. If the source path lacks the subfolder, stVaultPath is just
+                // the source, so its files are copied a second time.
+                string stVaultPath = this.stSourceDir.Replace(@"\" + CommonServerRegistry.stVaultSubFolder, "");
+                string stDestVaultPath = this.stDestDir.Replace(@"\" + CommonServerRegistry.stVaultSubFolder, "");
 
-                // GetFiles returns paths that start with the lowercased path as passed, so the
-                // Replace below matches them.
+                // GetFiles returns paths that start with the path as passed, so the Replace below
+                // matches them.
                 files = Directory.GetFiles(stVaultPath, "*.*");
                 foreach (string file in files)
                 {
@@ -239,10 +239,10 @@ namespace PritaVan.Common
                     FolderHelper.EliminateFolder(this.stSourceDir);
 
                     //Check second folder also
-                    string stParentFolder = stSourceDir.ToLower().Replace(@"\" + CommonServerRegistry.stVaultSubFolder.ToLower(), "");
+                    string stParentFolder = stSourceDir.Replace(@"\" + CommonServerRegistry.stVaultSubFolder, "");
                     // The parent folder is removed only when it is not the fixed share root and
-                    // contains "digital archound" after its first character.
-                    if ((stParentFolder != @"d:\shares\digital archound") && (stParentFolder.IndexOf(@"digital archound") > 0))
+                    // contains "digital archound" (in any case) after its first character.
+                    if ((stParentFolder.ToLower() != @"d:\shares\digital archound") && (stParentFolder.ToLower().IndexOf(@"digital archound") > 0))
                     {
                         FolderHelper.EliminateFolder(stParentFolder);
                     }
