@@ -1026,7 +1026,7 @@ namespace Microsoft.HomeServer.HomeServerConsoleTab.ArcHound
             string BackupName = "";
 
             //Cleanse the User Input
-            stDescription = Regex.Replace(stDescription, "[^0-9|^A-Z|^a-z]", " ");
+            stDescription = Regex.Replace(stDescription, "[^0-9A-Za-z]", " ");
             stDescription = stDescription.Replace("  ", " ");
             stDescription = stDescription.Replace("   ", " ");
             stDescription = stDescription.Replace("  ", " ");
