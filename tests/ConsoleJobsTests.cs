@@ -1,0 +1,161 @@
+extern alias ConsoleAddIn;
+
+using System;
+using System.Data;
+using System.IO;
+using System.Text.RegularExpressions;
+using System.Windows.Forms;
+using ConsoleAddIn::Microsoft.HomeServer.HomeServerConsoleTab.ArcHound;
+using ConsoleAddIn::PritaVan.Common;
+using ConsoleAddIn::PritaVan.Registry;
+using Xunit;
+
+namespace PritaVan.Tests
+{
+    /// <summary>
+    /// The console add-in's main tab and its Backup, Restore and Move, against the service ServiceFixture hosts.
+    /// </summary>
+    [Collection("Service")]
+    public class ConsoleJobsTests
+    {
+        ServiceFixture service;
+        DAWebServiceClient ws;
+        WHSSettings settings;
+        ProgressBar pbar = new ProgressBar();
+        Label lblStatus = new Label();
+
+        public ConsoleJobsTests(ServiceFixture fixture)
+        {
+            service = fixture;
+            ws = new DAWebServiceClient(fixture.stUrl);
+            // what the settings tab's "use host:port" keeps, read when WHSSettings is made
+            new WHSRegistry(true).WebServiceNameAndPort = new Uri(fixture.stUrl).Authority;
+            settings = new WHSSettings();
+            new Panel().Controls.Add(pbar);
+        }
+
+        [Fact]
+        public void MainTabShowsTheServiceFiguresAfterRefresh()
+        {
+            string stHandle = ws.Hello();
+            int nID = int.Parse(Regex.Match(ws.AddCategory(stHandle, "Warranties"), @"(\d+):Warranties;").Groups[1].Value);
+            Assert.True(ws.ExecSQL(stHandle, "INSERT INTO Archives (DocumentTitle, DateArchived, CategoryID) VALUES ('Fridge', #2009-06-01 10:00:00#, " + nID + ")"));
+            Assert.True(ws.ExecSQL(stHandle, "INSERT INTO Archives (DocumentTitle, DateArchived, CategoryID) VALUES ('Oven', #2009-06-02 10:00:00#, " + nID + ")"));
+            // the number of archives is the vault's PDFs, as the service finds them under its name for the vault
+            string stVault = Path.Combine(service.stRunDir, ws.GetArchiveVaultDirectory(stHandle));
+            Directory.CreateDirectory(stVault);
+            File.WriteAllText(Path.Combine(stVault, "fridge.pdf"), "%PDF-1.4 fridge");
+
+            HomeServerTabExtender extender = new HomeServerTabExtender(760, 540, null);
+            using (ArcHoundTab tab = (ArcHoundTab)extender.TabControl)
+            {
+                tab.RefreshStats();
+                Assert.Equal("Connected", tab.Controls["lblServerStatus"].Text);
+                Assert.Equal(ws.ServiceVersion(), tab.Controls["lblServerVersion"].Text);
+                Assert.Equal("1", tab.Controls["lblArchives"].Text);
+
+                Control.ControlCollection rows = tab.Controls["categoryStatsPanel1"].Controls;
+                Assert.Equal(WHSSettings.stUnassigned, rows[0].Controls["lblStat1"].Text);
+                Control warranties = Array.Find(rows.Find("lblStat1", true), label => label.Text == "Warranties").Parent;
+                Assert.Equal("2", warranties.Controls["lblStatNum1"].Text);
+            }
+        }
+
+        [Fact]
+        public void BackupCopiesTheVaultAndDataFilesAndReportsAMissedFile()
+        {
+            string stVault = settings.GetVaultFolder();
+            string stData = FolderHelper.GuaranteeFolder(settings.GetDatabaseFolder());
+            File.WriteAllText(Path.Combine(stVault, "lease.pdf"), "%PDF-1.4 lease");
+            File.WriteAllText(Path.Combine(stData, "notes.txt"), "data");
+
+            Backup backup = new Backup();
+            backup.SourceDirectory = stVault;
+            backup.SourceDataDirectory = stData;
+            backup.DestinationDirectory = @"E:\Backups\DA Backups\" + settings.CreateMangledBackupName("Lease");
+            Assert.True(backup.BackupNow(Backup.Type.Full, pbar, lblStatus));
+            Assert.True(File.Exists(Path.Combine(backup.DestinationDirectory, "lease.pdf")));
+            Assert.True(File.Exists(Path.Combine(backup.DestinationDirectory + @"\Data", "notes.txt")));
+
+            // a file in the way of the backup's data folder
+            Backup blocked = new Backup();
+            blocked.SourceDirectory = stVault;
+            blocked.SourceDataDirectory = stData;
+            blocked.DestinationDirectory = @"E:\Backups\DA Backups\Blocked";
+            File.WriteAllText(blocked.DestinationDirectory + @"\Data", "");
+            Assert.False(blocked.BackupNow(Backup.Type.Full, pbar, lblStatus));
+            Assert.Contains(blocked.FilesMissed, missed => missed.stSrc == Path.Combine(stData, "notes.txt"));
+            Assert.DoesNotContain(blocked.FilesMissed, missed => missed.stSrc == Path.Combine(stVault, "lease.pdf"));
+        }
+
+        [Fact]
+        public void RestoreBringsABackupBack()
+        {
+            string stVault = settings.GetVaultFolder();
+            File.WriteAllText(Path.Combine(stVault, "deed.pdf"), "%PDF-1.4 deed");
+            Backup backup = new Backup();
+            backup.SourceDirectory = stVault;
+            backup.SourceDataDirectory = FolderHelper.GuaranteeFolder(settings.GetDatabaseFolder());
+            backup.DestinationDirectory = @"E:\Backups\DA Backups\Deed";
+            Assert.True(backup.BackupNow(Backup.Type.Full, pbar, lblStatus));
+            File.Delete(Path.Combine(stVault, "deed.pdf"));
+
+            // as the Restore dialog sets it up for the backup folder chosen
+            Restore restore = new Restore("", false);
+            restore.DestinationDirectory = settings.GetVaultFolder();
+            restore.DestinationDataDirectory = settings.GetDatabaseFolder();
+            restore.SourceDirectory = @"E:\Backups\DA Backups\Deed";
+            restore.SourceDataDirectory = @"E:\Backups\DA Backups\Deed\Data";
+            Assert.True(restore.RestoreNow(pbar, lblStatus));
+            Assert.Equal("%PDF-1.4 deed", File.ReadAllText(Path.Combine(stVault, "deed.pdf")));
+        }
+
+        [Fact]
+        public void MoveTakesTheVaultToAnotherSharedFolder()
+        {
+            string stOldVault = settings.GetVaultFolder();
+            File.WriteAllText(Path.Combine(stOldVault, "will.pdf"), "%PDF-1.4 will");
+            // a file beside the vault, in the folder that holds it, goes along
+            File.WriteAllText(Path.Combine(settings.registry.GetSharedFolder(), "ReadMe.txt"), "read me");
+            string stShareName = "Family" + Guid.NewGuid().ToString("N");
+            Directory.CreateDirectory(Path.Combine(service.stRunDir, "shares", stShareName));
+            WHSShare share = new WHSShares().Shares.Find(s => s.stName == stShareName);
+
+            // as the Move dialog does it (Move is internal to the add-in)
+            Type tMove = typeof(WHSSettings).Assembly.GetType("PritaVan.Common.Move");
+            object move = Activator.CreateInstance(tMove);
+            tMove.GetProperty("SourceDirectory").SetValue(move, stOldVault);
+            settings.CreateSubFoldersOnSharedFolder(share.stPath, share.stName);
+            tMove.GetProperty("DestinationDirectory").SetValue(move, settings.registry.GetVaultFolder());
+            Assert.True((bool)tMove.GetMethod("MoveNow").Invoke(move, new object[] { pbar, lblStatus, true }));
+
+            string stNewVault = share.stPath + @"\Digital ArcHound\Vault";
+            Assert.Equal(stNewVault, new WHSSettings().GetVaultFolder());
+            Assert.True(File.Exists(Path.Combine(stNewVault, "will.pdf")));
+            Assert.True(File.Exists(Path.Combine(share.stPath + @"\Digital ArcHound", "ReadMe.txt")));
+            Assert.False(Directory.Exists(stOldVault));
+        }
+
+        [Fact]
+        public void BackupNameKeepsLettersAndDigitsOfTheDescriptionAndAddsTheTime()
+        {
+            Assert.Matches(@"^Taxes bills 2009-\d{12}$", settings.CreateMangledBackupName(" Taxes & bills|^2009! "));
+        }
+
+        [Fact]
+        public void CategoryCountsHaveAnUnassignedRowOutsideTheCategories()
+        {
+            string stHandle = ws.Hello();
+            Assert.True(ws.ExecSQL(stHandle, "DELETE FROM Archives WHERE CategoryID = -1"));
+            Assert.True(ws.ExecSQL(stHandle, "INSERT INTO Archives (DocumentTitle, DateArchived, CategoryID) VALUES ('Loose page', #2009-07-01 10:00:00#, -1)"));
+
+            Assert.True(settings.HandshakeWithTheServer(null));
+            CategoryStats stats = new CategoryStats(settings, true);
+            DataRow unassigned = stats.GetUnassignedCategory();
+            Assert.Equal(1, stats.GetCategoryCount((int)unassigned[0]));
+            Assert.Equal(WHSSettings.stUnassigned, unassigned[1]);
+            Assert.DoesNotContain(stats.GetCategories(), row => (int)row[0] == -1);
+            Assert.Equal(0, stats.GetCategoryCount(int.MaxValue));
+        }
+    }
+}
