@@ -15,7 +15,7 @@ namespace Microsoft.HomeServer.HomeServerConsoleTab.ArcHound
     {
         public DASettingsControl(int width, int height)
         {
-            
+            this.SetBounds(0, 0, width, height);
             Panel formPanel = new Panel();
             formPanel.BorderStyle = BorderStyle.Fixed3D;
             formPanel.SetBounds(0, 0, width, height);
