@@ -459,9 +459,10 @@ namespace Microsoft.HomeServer.HomeServerConsoleTab.ArcHound
         {
             base.OnLoad(e);
             this.settings = WHSSettings.GetInstance("causecrash");
-            string str = this.settings.GetArchivesLocation() + @"\";
-            this.tbxVaultFolder.Text = str + CommonServerRegistry.stVaultSubFolder;
-            this.tbxCacheFolder.Text = str + CommonServerRegistry.stCacheSubFolder;
+            string str = this.settings.GetArchivesLocation();
+            this.tbxVaultFolder.Text = str;
+            this.tbxHistoryFolder.Text = str + @"\" + CommonServerRegistry.stHistorySubFolder;
+            this.tbxCacheFolder.Text = this.settings.registry.GetCacheFolder();
             this.tbxDataFolder.Text = this.settings.WebSvcReg.stDatabasePathValue;
             this.websites = new IISWebSites();
             this.cbxLegalStuff.Checked = this.settings.DisclaimerAccepted;
