@@ -28,9 +28,7 @@ namespace PritaVan.Tests
         {
             service = fixture;
             ws = new DAWebServiceClient(fixture.stUrl);
-            // what the settings tab's "use host:port" keeps, read when WHSSettings is made
-            new WHSRegistry(true).WebServiceNameAndPort = new Uri(fixture.stUrl).Authority;
-            settings = new WHSSettings();
+            settings = ConsoleServiceTests.Connect(fixture);
             new Panel().Controls.Add(pbar);
         }
 

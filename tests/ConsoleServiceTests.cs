@@ -1,9 +1,6 @@
 extern alias ConsoleAddIn;
 
 using System;
-using System.Data;
-using System.Linq;
-using ConsoleAddIn::ArcHound.Controls;
 using ConsoleAddIn::Microsoft.HomeServer.HomeServerConsoleTab.ArcHound;
 using Xunit;
 using ConsoleClient = ConsoleAddIn::PritaVan.Common.Client;
@@ -42,23 +39,6 @@ namespace PritaVan.Tests
             Assert.True(client.fEval);
             Assert.Equal(ConsoleClient.AddResult.OK, client.addResult);
             Assert.Equal("127.0.0.1", client.stIP);
-        }
-
-        [Fact]
-        public void DefaultCategoriesSwitchLanguageAndTheUsersOwnStay()
-        {
-            WHSSettings settings = Connect(service);
-            Assert.True(settings.Run("INSERT INTO Categories (CategoryName) VALUES ('Tax Records 2009')"));
-            Func<string[]> names = () => settings.GetTable("SELECT CategoryName FROM Categories").Rows.Cast<DataRow>().Select(row => (string)row[0]).ToArray();
-
-            new CategoryLanguagesText().TranslateEnglishToGerman();
-            Assert.Contains("Steuerunterlagen", names());
-            Assert.DoesNotContain("Tax Records", names());
-            Assert.Contains("Tax Records 2009", names());
-
-            new CategoryLanguagesText().TranslateGermanToEnglish();
-            Assert.Contains("Tax Records", names());
-            Assert.DoesNotContain("Steuerunterlagen", names());
         }
     }
 }

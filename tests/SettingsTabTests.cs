@@ -162,6 +162,7 @@ namespace PritaVan.Tests
         public void LanguageSwitchRenamesTheDefaultCategoriesBothWays()
         {
             ArcHoundSettings tab = Open(false);
+            Assert.True(settings.Run("INSERT INTO Categories (CategoryName) VALUES ('Tax Records 2009')"));
             ComboBox ddlLanguage = (ComboBox)tab.Controls["ddlDefaultCategoryLanguage"];
 
             string[] RenameTo(int nLanguage)
@@ -174,6 +175,7 @@ namespace PritaVan.Tests
             string[] rgstNames = RenameTo(1);
             Assert.Subset(rgstNames.ToHashSet(), CategoryLanguagesText.rgstGerman.ToHashSet());
             Assert.Empty(rgstNames.Intersect(CategoryLanguagesText.rgstEnglish));
+            Assert.Contains("Tax Records 2009", rgstNames);
 
             rgstNames = RenameTo(0);
             Assert.Subset(rgstNames.ToHashSet(), CategoryLanguagesText.rgstEnglish.ToHashSet());
