@@ -3,7 +3,7 @@ using System.Web;
 
 namespace PritaVan.Common
 {
-	public class CalcHelper
+	class CalcHelper
 	{
 
 		public static string GetSizeWithUnits(Int64 nSize)
