@@ -64,6 +64,26 @@ namespace PritaVan.Tests
         }
 
         [Fact]
+        public void ClientsOfAnotherFamilyOrBeyondTheLimitAreNotAdded()
+        {
+            Client sbs = new Client(Handle.SWFam.SBS, Handle.HSType.HI, new Fingerprint().ToString(), "sbs");
+            Assert.Equal(Client.AddResult.WRONG_PRODUCT_FAMILY, new Client(ws.Handshake(sbs.ToString())).addResult);
+
+            // the trial's limit (NUMLIC) is three client computers
+            Client[] clients = new Client[4];
+            for (int i = 0; i < clients.Length; i++)
+            {
+                clients[i] = new Client(ws.Handshake(new Client(Handle.SWFam.WHS, Handle.HSType.HI, new Fingerprint().ToString(), "limit-" + i).ToString()));
+            }
+            Assert.Equal(Client.AddResult.TOO_MANY_CLIENTS, clients[3].addResult);
+            foreach (Client cli in clients)
+            {
+                cli.hstype = Handle.HSType.BYE;
+                ws.Handshake(cli.ToString());
+            }
+        }
+
+        [Fact]
         public void EchoSqlCommandsAndLicenceCodes()
         {
             ws.Hello();
