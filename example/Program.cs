@@ -45,6 +45,11 @@ namespace PritaVan.Example
             autoSave.DatabaseChanged(dbm);
             string stSaved = autoSave.AutoSavePath + "\\" + ArcHoundRegistry.stOleDbDatabase + "b";
             Console.WriteLine("Auto-saved:       {0}", File.Exists(stSaved) ? stSaved : autoSave.GetLastError());
+
+            // The saved copy can be put back as the active database, and retired (renamed .mdbbr) once not needed
+            autoSave.CopySavedDatabaseToActiveDatabase();
+            autoSave.RetireSavedDatabase();
+            Console.WriteLine("Retired:          {0}", File.Exists(stSaved) ? autoSave.GetLastError() : Path.GetFileName(Directory.GetFiles(".", "*.mdbbr")[0]));
         }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using PritaVan;
 using PritaVan.Common;
@@ -28,6 +29,26 @@ namespace PritaVan.Tests
             Assert.Equal(cust.GetInstTicks(), back.GetInstTicks());
             Assert.False(back.IsExpired());
             Assert.Equal(27, back.nNumRemainingDays);
+        }
+
+        [Fact]
+        public void ExampleSetsUpEditionTrialDatabaseAndAutoSave()
+        {
+            string stDir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(stDir);
+            ProcessStartInfo psi = new ProcessStartInfo("mono", Path.Combine(ServiceFixture.stTop, "example/bin/Debug/net48/Example.exe"));
+            psi.WorkingDirectory = stDir;
+            psi.UseShellExecute = false;
+            psi.RedirectStandardOutput = true;
+            psi.EnvironmentVariables["MONO_REGISTRY_PATH"] = Path.Combine(stDir, "registry");
+            string stOut = Process.Start(psi).StandardOutput.ReadToEnd();
+
+            Assert.Contains("15 days left, expired False, both copies agree True", stOut);
+            Assert.Contains("Categories:       16", stOut);
+            Assert.Contains(@"Auto-saved:       D:\shares\Docs\Vault\AutoSave\ArcHoundStore.mdbb", stOut);
+            Assert.Matches(@"Retired: +D:\\shares\\Docs\\Vault\\AutoSave\\ArcHoundStore_\d{14}\.mdbbr", stOut);
+            Assert.True(File.Exists(Path.Combine(stDir, "ArcHoundStore-Template.mdb")));
+            Directory.Delete(stDir, true);
         }
 
         [Fact]

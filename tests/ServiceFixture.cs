@@ -17,6 +17,8 @@ namespace PritaVan.Tests
     /// </summary>
     public class ServiceFixture : IDisposable
     {
+        // the source checkout the tests were built in
+        public static string stTop = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../.."));
         public string stRunDir;
         public string stUrl;
         protected string stScript;
@@ -29,11 +31,6 @@ namespace PritaVan.Tests
             Directory.CreateDirectory(stRunDir);
             Directory.SetCurrentDirectory(stRunDir);
 
-            string stTop = AppDomain.CurrentDomain.BaseDirectory;
-            while (!File.Exists(Path.Combine(stTop, "stubs", "iis", "iis.sh")))
-            {
-                stTop = Path.GetDirectoryName(stTop.TrimEnd('/'));
-            }
             stScript = Path.Combine(stTop, "stubs", "iis", "iis.sh");
 
             Install();
