@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Diagnostics;
 using System.IO;
 using System.Text;
 using System.Text.RegularExpressions;
@@ -188,6 +189,19 @@ namespace PritaVan.Tests
             string stHandle = ws.Hello();
             Assert.False(ws.IsDatabaseReadOnly(stHandle));
             Assert.True(Directory.Exists(InRunDir(stVault + @"\AutoSave")));
+
+            // an immutable database file (read-only even for root) is reported read-only on every call
+            string stDB = InRunDir(WHSWebServiceRegistry.stOleDbDatabasePathAndFile);
+            Process.Start("chattr", "+i \"" + stDB + "\"").WaitForExit();
+            try
+            {
+                Assert.True(ws.IsDatabaseReadOnly(stHandle));
+                Assert.True(ws.IsDatabaseReadOnly(stHandle));
+            }
+            finally
+            {
+                Process.Start("chattr", "-i \"" + stDB + "\"").WaitForExit();
+            }
         }
 
         [Fact]

@@ -506,7 +506,7 @@ public class DAWebService : WebService {
     public bool IsDatabaseReadOnly(string stHandle) {
         bool rv = false;
 
-        if (IsAuthorized(stHandle) && !fDatabaseIsReadOnly) {
+        if (IsAuthorized(stHandle) && !(rv = fDatabaseIsReadOnly)) {
             try {
                 fDatabaseIsReadOnly = DBM.IsDatabaseReadOnly();
                 rv = fDatabaseIsReadOnly;
