@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.IO;
 using PritaVan;
 using PritaVan.Common;
+using PritaVan.Registry;
 using Xunit;
 
 namespace PritaVan.Tests
@@ -49,6 +50,11 @@ namespace PritaVan.Tests
             Assert.Matches(@"Retired: +D:\\shares\\Docs\\Vault\\AutoSave\\ArcHoundStore_\d{14}\.mdbbr", stOut);
             Assert.True(File.Exists(Path.Combine(stDir, "ArcHoundStore-Template.mdb")));
             Directory.Delete(stDir, true);
+
+            // the web service's registry key keeps the database path written to it
+            WHSWebServiceRegistry webSvcReg = new WHSWebServiceRegistry();
+            Assert.True(webSvcReg.WriteDatabasePath(@"E:\Data"));
+            Assert.Equal(@"E:\Data", webSvcReg.GetDatabasePath());
         }
 
         [Fact]

@@ -212,7 +212,7 @@ namespace PritaVan.Registry
         {
             bool retVal = false;
 
-            string stMDBFile = "";
+            string stMDBFile = stDBPath;
 
             RegistryKey key = RegistryHelper.GuaranteeRegKey(stKeyRoot);
 
