@@ -148,7 +148,9 @@ namespace PritaVan.Tests
             Assert.Equal(nBefore + 1, ws.GetNumArchives(stHandle));
             Assert.Contains("Tax Records:1;", ws.GetNumArchivesByCategory(stHandle));
 
-            DataRow row = ws.GetArchiveList(stHandle).Tables[0].Select("FileName = 'tax-2008.pdf'")[0];
+            DataSet archives = ws.GetArchiveList(stHandle);
+            Assert.False(archives.HasChanges());
+            DataRow row = archives.Tables[0].Select("FileName = 'tax-2008.pdf'")[0];
             Assert.Equal(new DateTime(2009, 4, 1, 13, 5, 9), (DateTime)row["DateArchived"]);
             Assert.False(ws.ExecSQL(stHandle, "ALTER TABLE Archives DROP CONSTRAINT ArchiveID_pk"));
         }

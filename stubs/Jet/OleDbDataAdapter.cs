@@ -29,7 +29,7 @@ namespace System.Data.OleDb
                     while (reader.Read())
                     {
                         reader.GetValues(values);
-                        table.Rows.Add(values);
+                        table.LoadDataRow(values, true);
                     }
                 }
             }
