@@ -3,6 +3,8 @@ extern alias ConsoleAddIn;
 using System;
 using System.Data;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using ConsoleAddIn::Microsoft.HomeServer.HomeServerConsoleTab.ArcHound;
@@ -33,7 +35,7 @@ namespace PritaVan.Tests
         }
 
         [Fact]
-        public void MainTabShowsTheServiceFiguresAfterRefresh()
+        public void MainTabShowsOfflineThenTheServiceFiguresAfterRefresh()
         {
             string stHandle = ws.Hello();
             int nID = int.Parse(Regex.Match(ws.AddCategory(stHandle, "Warranties"), @"(\d+):Warranties;").Groups[1].Value);
@@ -44,9 +46,28 @@ namespace PritaVan.Tests
             Directory.CreateDirectory(stVault);
             File.WriteAllText(Path.Combine(stVault, "fridge.pdf"), "%PDF-1.4 fridge");
 
+            // the console started while nothing answers at the add-in's address: the tab loads Offline, and Refresh keeps it so
+            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            WHSRegistry registry = new WHSRegistry(true);
+            registry.WebServiceNameAndPort = "localhost:" + ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
             HomeServerTabExtender extender = new HomeServerTabExtender(760, 540, null);
-            using (ArcHoundTab tab = (ArcHoundTab)extender.TabControl)
+            using (Form form = new Form())
+            using (new DialogAnswers(null, "OK"))
             {
+                ArcHoundTab tab = (ArcHoundTab)extender.TabControl;
+                form.Controls.Add(tab);
+                form.Show();
+                Assert.Equal("Offline", tab.Controls["lblServerStatus"].Text);
+                Assert.Equal("Unknown", tab.Controls["lblServerVersion"].Text);
+                Assert.Equal("Unknown", tab.Controls["lblDBStatus"].Text);
+                tab.RefreshStats();
+                Assert.Equal("Offline", tab.Controls["lblServerStatus"].Text);
+
+                // then pointed at the service, as the settings tab's "use host:port" does
+                registry.WebServiceNameAndPort = new Uri(service.stUrl).Authority;
+                WHSSettings.GetInstance("causecrash").SetServerNameAndPort(registry.WebServiceNameAndPort);
                 tab.RefreshStats();
                 Assert.Equal("Connected", tab.Controls["lblServerStatus"].Text);
                 Assert.Equal(ws.ServiceVersion(), tab.Controls["lblServerVersion"].Text);

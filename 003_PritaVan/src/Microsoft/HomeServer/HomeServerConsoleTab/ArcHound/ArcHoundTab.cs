@@ -47,7 +47,11 @@ namespace Microsoft.HomeServer.HomeServerConsoleTab.ArcHound
             lblComputers.Text = stats.stComputers;
             lblActiveComputers.Text = stats.nActiveUsers.ToString();
 
-            categoryStatsPanel1.RefreshStats(settings);
+            // The category counts come from the service: while it is offline the list stays as it is.
+            if (stats.stServerStatus == settings.TxText.Connected)
+            {
+                categoryStatsPanel1.RefreshStats(settings);
+            }
         }
 
         private void btnRefresh_Click(object sender, EventArgs e)
