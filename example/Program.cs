@@ -31,6 +31,7 @@ namespace PritaVan.Example
 
             // The archive database: a new empty file (the Jet stand-in takes it as an empty database),
             // its tables and the default categories; a copy of it is the template
+            FolderHelper.GuaranteeFolder(WHSWebServiceRegistry.stDatabaseFolder);
             File.Create(WHSWebServiceRegistry.stOleDbDatabasePathAndFile).Close();
             OleDbManagement dbm = new OleDbManagement();
             dbm.AddAllTables();
@@ -49,7 +50,7 @@ namespace PritaVan.Example
             // The saved copy can be put back as the active database, and retired (renamed .mdbbr) once not needed
             autoSave.CopySavedDatabaseToActiveDatabase();
             autoSave.RetireSavedDatabase();
-            Console.WriteLine("Retired:          {0}", File.Exists(stSaved) ? autoSave.GetLastError() : Path.GetFileName(Directory.GetFiles(".", "*.mdbbr")[0]));
+            Console.WriteLine("Retired:          {0}", File.Exists(stSaved) ? autoSave.GetLastError() : autoSave.AutoSavePath + "\\" + Path.GetFileName(Directory.GetFiles(autoSave.AutoSavePath, "*.mdbbr")[0]));
         }
     }
 }

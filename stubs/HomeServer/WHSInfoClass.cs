@@ -1,11 +1,13 @@
 // Stand-in for the Windows Home Server SDK's information class, doing the Home Server's part for real:
 // application folders are made under its application folders folder (one folder per GUID, recorded in the
-// registry), shared folders are the sub-folders of its shares folder, and client computers are those
+// registry), shared folders are the sub-folders of its shares folder (each shared as the link MACHINE/NAME in
+// the working folder, which \\MACHINE\NAME reaches), and client computers are those
 // recorded under its registry key. The two folders are settings: the environment variables WHS_APPFOLDERS
 // and WHS_SHARES, by default "appfolders" and "shares" in the working folder.
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Runtime.InteropServices;
 using Microsoft.Win32;
 
 namespace Microsoft.HomeServer.SDK.Interop.v1
@@ -19,6 +21,10 @@ namespace Microsoft.HomeServer.SDK.Interop.v1
 
         public string stAppFoldersFolder = GetSetting("WHS_APPFOLDERS", "appfolders");
         public string stSharesFolder = GetSetting("WHS_SHARES", "shares");
+
+        // libc's symlink, through the Windows path stand-in (stubs/winpaths) where it is loaded
+        [DllImport("__Internal")]
+        private static extern int symlink(string stTarget, string stLink);
 
         public static string GetSetting(string stName, string stDefault)
         {
@@ -69,11 +75,9 @@ namespace Microsoft.HomeServer.SDK.Interop.v1
                 foreach (string stPath in Directory.GetDirectories(stSharesFolder))
                 {
                     string stName = System.IO.Path.GetFileName(stPath);
-                    // A name holding a backslash is a Windows sub-folder path kept as one name here, not a share.
-                    if (stName.IndexOf('\\') < 0)
-                    {
-                        shares.Add(new ShareInfo(stName, stPath, Registry.LocalMachine.OpenSubKey(stSharesKey + @"\" + stName)));
-                    }
+                    Directory.CreateDirectory(Environment.MachineName);
+                    symlink(System.IO.Path.GetFullPath(stPath), System.IO.Path.Combine(Environment.MachineName, stName));
+                    shares.Add(new ShareInfo(stName, stPath, Registry.LocalMachine.OpenSubKey(stSharesKey + @"\" + stName)));
                 }
             }
             return shares.ToArray();

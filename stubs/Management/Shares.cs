@@ -1,8 +1,10 @@
 // Stand-in for WMI (System.Management): the Win32_Share instances and their Create / Delete methods.
 // Shares are recorded where Windows keeps them: one REG_MULTI_SZ value per share under
 // HKLM\SYSTEM\CurrentControlSet\Services\LanmanServer\Shares. Return values are those of Win32_Share.
+// As \\MACHINE\NAME reaches the shared folder, a share is also a link MACHINE/NAME to it in the working folder.
 using System.Collections.Generic;
 using System.IO;
+using System.Runtime.InteropServices;
 using Microsoft.Win32;
 
 namespace System.Management
@@ -14,6 +16,10 @@ namespace System.Management
 
         // In parameters of Win32_Share.Create, in their order
         internal static readonly string[] stCreateParams = { "Path", "Name", "Type", "MaximumAllowed", "Description", "Password", "Access" };
+
+        // libc's symlink, through the Windows path stand-in (stubs/winpaths) where it is loaded
+        [DllImport("__Internal")]
+        private static extern int symlink(string stTarget, string stLink);
 
         internal static uint Invoke(string stMethodName, ManagementObject target, ManagementBaseObject inParams)
         {
@@ -93,6 +99,8 @@ namespace System.Management
                     "Remark=" + Convert.ToString(inParams["Description"]),
                     "Type=" + Convert.ToUInt32(inParams["Type"]) }, RegistryValueKind.MultiString);
             }
+            Directory.CreateDirectory(Environment.MachineName);
+            symlink(Path.GetFullPath(stPath), Path.Combine(Environment.MachineName, stName));
             return 0;
         }
 
@@ -108,6 +116,7 @@ namespace System.Management
             {
                 key.DeleteValue(stFound);
             }
+            File.Delete(Path.Combine(Environment.MachineName, stFound));
             return 0;
         }
 
