@@ -36,7 +36,7 @@ namespace PritaVan.Tests
             {
                 string stOut = p.StandardOutput.ReadToEnd();
                 p.WaitForExit();
-                return stOut.Trim().ToUpper();
+                return stOut.Trim().ToUpper().PadLeft(16, '0');
             }
         }
     }
