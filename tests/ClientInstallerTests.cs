@@ -21,7 +21,6 @@ namespace PritaVan.Tests
         [Fact]
         public void UninstallKeepsTheClientFolderOnlyWhileCacheHoldsAFile()
         {
-            // a Windows path: on Linux the folder and each sub-folder are names side by side
             string stRun = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
             string stFolder = Path.Combine(stRun, @"C:\DA Client");
             new WHSClientRegistry(true).WriteFoldersToRegistry(stFolder);
@@ -39,7 +38,7 @@ namespace PritaVan.Tests
             Assert.Equal(0, InstallerHost.Run(stAssembly, true));
             Assert.False(Directory.Exists(stFolder + @"\Cache"));
             Assert.False(Directory.Exists(stFolder));
-            Directory.Delete(stRun);
+            Directory.Delete(stRun, true);
         }
     }
 }

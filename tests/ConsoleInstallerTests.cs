@@ -41,6 +41,9 @@ namespace PritaVan.Tests
 
             // IIS, and the web service's database template (made as the library example makes it)
             File.WriteAllText("IISMetabase.xml", File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "metabase.xml")).Replace("@PORT@", "80"));
+            Directory.CreateDirectory(WHSWebServiceRegistry.stDatabaseFolder);
+            Directory.CreateDirectory(stPackage + @"Digital ArcHound\WebService");
+            Directory.CreateDirectory(stPackage + @"Digital ArcHound\Connector Software");
             File.Create(WHSWebServiceRegistry.stOleDbDatabasePathAndFile).Close();
             new OleDbManagement().AddAllTables();
             File.Move(WHSWebServiceRegistry.stOleDbDatabasePathAndFile, stTemplate);
@@ -100,13 +103,31 @@ namespace PritaVan.Tests
             Assert.True(registry.IntegrityCheck());
             Assert.Contains("DAAppPool", File.ReadAllText("IISMetabase.xml"));
 
+            // the service, started after the install, auto-saves a change when its client says BYE
+            ServiceFixture.Flush(registry);
+            ServiceFixture service = new ServiceFixture(stRun);
+            service.Start();
+            try
+            {
+                DAWebServiceClient ws = new DAWebServiceClient(service.stUrl);
+                Client cli = new Client(ws.Hello());
+                ws.RefreshPaths();
+                Assert.True(ws.ExecSQL(cli.ToString(), "INSERT INTO UserAccounts (UserName) VALUES ('bye')"));
+                cli.hstype = Handle.HSType.BYE;
+                ws.Handshake(cli.ToString());
+            }
+            finally
+            {
+                service.Run("stop");
+            }
+            Assert.True(File.Exists(stAutoSaved));
+
             // keeping the archives: the database and vault stay, the auto-saved copy is retired
-            File.WriteAllText(stAutoSaved, "saved");
             Assert.Equal(0, Run(true, "Yes"));
             Assert.False(IsShared(ConsoleRegistry.stCacheSharedFolder));
             Assert.False(File.Exists(stShared + @"\SetupClient.msi"));
             Assert.False(File.Exists(stAutoSaved));
-            Assert.Single(Directory.GetFiles(Path.GetDirectoryName(stVault), "*.mdbbr"));
+            Assert.Single(Directory.GetFiles(stVault + @"\AutoSave", "*.mdbbr"));
             Assert.True(File.Exists(stDB));
 
             // installed again over the kept archives (no folder to choose), then removed with them

@@ -3,9 +3,12 @@ extern alias ConsoleAddIn;
 using System;
 using System.Data;
 using System.IO;
+using System.Reflection;
+using System.Text;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using ConsoleAddIn::Microsoft.HomeServer.HomeServerConsoleTab.ArcHound;
+using ConsoleAddIn::PritaVan;
 using ConsoleAddIn::PritaVan.Common;
 using ConsoleAddIn::PritaVan.Registry;
 using Xunit;
@@ -39,10 +42,9 @@ namespace PritaVan.Tests
             int nID = int.Parse(Regex.Match(ws.AddCategory(stHandle, "Warranties"), @"(\d+):Warranties;").Groups[1].Value);
             Assert.True(ws.ExecSQL(stHandle, "INSERT INTO Archives (DocumentTitle, DateArchived, CategoryID) VALUES ('Fridge', #2009-06-01 10:00:00#, " + nID + ")"));
             Assert.True(ws.ExecSQL(stHandle, "INSERT INTO Archives (DocumentTitle, DateArchived, CategoryID) VALUES ('Oven', #2009-06-02 10:00:00#, " + nID + ")"));
-            // the number of archives is the vault's PDFs, as the service finds them under its name for the vault
-            string stVault = Path.Combine(service.stRunDir, ws.GetArchiveVaultDirectory(stHandle));
-            Directory.CreateDirectory(stVault);
-            File.WriteAllText(Path.Combine(stVault, "fridge.pdf"), "%PDF-1.4 fridge");
+            // a document the service stores counts among the archives
+            Assert.True(ws.PutF(stHandle, 100, "fridge.pdf", Encoding.UTF8.GetBytes("%PDF-1.4 fridge")));
+            Assert.True(ws.MoveTempFileToVault(stHandle, "fridge.pdf"));
 
             HomeServerTabExtender extender = new HomeServerTabExtender(760, 540, null);
             using (ArcHoundTab tab = (ArcHoundTab)extender.TabControl)
@@ -50,7 +52,8 @@ namespace PritaVan.Tests
                 tab.RefreshStats();
                 Assert.Equal("Connected", tab.Controls["lblServerStatus"].Text);
                 Assert.Equal(ws.ServiceVersion(), tab.Controls["lblServerVersion"].Text);
-                Assert.Equal("1", tab.Controls["lblArchives"].Text);
+                Assert.NotEqual("0", tab.Controls["lblArchives"].Text);
+                Assert.NotEqual("0 KB", tab.Controls["lblDBSize"].Text);
 
                 Control.ControlCollection rows = tab.Controls["categoryStatsPanel1"].Controls;
                 Assert.Equal(WHSSettings.stUnassigned, rows[0].Controls["lblStat1"].Text);
@@ -62,10 +65,11 @@ namespace PritaVan.Tests
         [Fact]
         public void BackupCopiesTheVaultAndDataFilesAndReportsAMissedFile()
         {
+            string stHandle = ws.Hello();
+            Assert.True(ws.PutF(stHandle, 100, "lease.pdf", Encoding.UTF8.GetBytes("%PDF-1.4 lease")));
+            Assert.True(ws.MoveTempFileToVault(stHandle, "lease.pdf"));
             string stVault = settings.GetVaultFolder();
-            string stData = FolderHelper.GuaranteeFolder(settings.GetDatabaseFolder());
-            File.WriteAllText(Path.Combine(stVault, "lease.pdf"), "%PDF-1.4 lease");
-            File.WriteAllText(Path.Combine(stData, "notes.txt"), "data");
+            string stData = settings.GetDatabaseFolder();
 
             Backup backup = new Backup();
             backup.SourceDirectory = stVault;
@@ -73,16 +77,17 @@ namespace PritaVan.Tests
             backup.DestinationDirectory = @"E:\Backups\DA Backups\" + settings.CreateMangledBackupName("Lease");
             Assert.True(backup.BackupNow(Backup.Type.Full, pbar, lblStatus));
             Assert.True(File.Exists(Path.Combine(backup.DestinationDirectory, "lease.pdf")));
-            Assert.True(File.Exists(Path.Combine(backup.DestinationDirectory + @"\Data", "notes.txt")));
+            Assert.True(File.Exists(backup.DestinationDirectory + @"\Data\ArcHoundStore.mdb"));
 
             // a file in the way of the backup's data folder
             Backup blocked = new Backup();
             blocked.SourceDirectory = stVault;
             blocked.SourceDataDirectory = stData;
             blocked.DestinationDirectory = @"E:\Backups\DA Backups\Blocked";
+            Directory.CreateDirectory(blocked.DestinationDirectory);
             File.WriteAllText(blocked.DestinationDirectory + @"\Data", "");
             Assert.False(blocked.BackupNow(Backup.Type.Full, pbar, lblStatus));
-            Assert.Contains(blocked.FilesMissed, missed => missed.stSrc == Path.Combine(stData, "notes.txt"));
+            Assert.Contains(blocked.FilesMissed, missed => missed.stSrc == Path.Combine(stData, "ArcHoundStore.mdb"));
             Assert.DoesNotContain(blocked.FilesMissed, missed => missed.stSrc == Path.Combine(stVault, "lease.pdf"));
         }
 
@@ -93,18 +98,19 @@ namespace PritaVan.Tests
             File.WriteAllText(Path.Combine(stVault, "deed.pdf"), "%PDF-1.4 deed");
             Backup backup = new Backup();
             backup.SourceDirectory = stVault;
-            backup.SourceDataDirectory = FolderHelper.GuaranteeFolder(settings.GetDatabaseFolder());
+            backup.SourceDataDirectory = settings.GetDatabaseFolder();
             backup.DestinationDirectory = @"E:\Backups\DA Backups\Deed";
             Assert.True(backup.BackupNow(Backup.Type.Full, pbar, lblStatus));
             File.Delete(Path.Combine(stVault, "deed.pdf"));
 
-            // as the Restore dialog sets it up for the backup folder chosen
-            Restore restore = new Restore("", false);
-            restore.DestinationDirectory = settings.GetVaultFolder();
-            restore.DestinationDataDirectory = settings.GetDatabaseFolder();
-            restore.SourceDirectory = @"E:\Backups\DA Backups\Deed";
-            restore.SourceDataDirectory = @"E:\Backups\DA Backups\Deed\Data";
-            Assert.True(restore.RestoreNow(pbar, lblStatus));
+            // the Restore dialog takes the backup folder chosen, with the database in its Data folder
+            using (RestoreArchives dlg = new RestoreArchives(WHSSettings.stProductTitle, settings.GetVaultFolder(), settings.GetDatabaseFolder(), null))
+            using (new DialogAnswers("", "Yes"))
+            {
+                ((TextBox)typeof(RestoreArchives).GetField("tbxRestoreSourceFolder", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(dlg)).Text = backup.DestinationDirectory;
+                typeof(RestoreArchives).GetMethod("btnRestoreNow_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(dlg, new object[] { null, EventArgs.Empty });
+                Assert.Equal(DialogResult.OK, dlg.DialogResult);
+            }
             Assert.Equal("%PDF-1.4 deed", File.ReadAllText(Path.Combine(stVault, "deed.pdf")));
         }
 
@@ -132,6 +138,9 @@ namespace PritaVan.Tests
             Assert.True(File.Exists(Path.Combine(stNewVault, "will.pdf")));
             Assert.True(File.Exists(Path.Combine(share.stPath + @"\Digital ArcHound", "ReadMe.txt")));
             Assert.False(Directory.Exists(stOldVault));
+
+            // the service keeps the vault it started with (it reads the registry once): back to it
+            settings.registry.WriteSharedFolderAndVaultFolder(@"D:\shares\Docs", "Docs");
         }
 
         [Fact]

@@ -55,6 +55,7 @@ namespace PritaVan.Tests
         [SoapDocumentMethod] public int GetUserID(string stHandle, string stUser) { return (int)Invoke("GetUserID", new object[] { stHandle, stUser })[0]; }
         [SoapDocumentMethod] public DataSet AddNewUser(string stHandle, string stNewUser) { return (DataSet)Invoke("AddNewUser", new object[] { stHandle, stNewUser })[0]; }
         [SoapDocumentMethod] public bool IsDatabaseReadOnly(string stHandle) { return (bool)Invoke("IsDatabaseReadOnly", new object[] { stHandle })[0]; }
+        [SoapDocumentMethod] public bool GetDiskUsageStats(string stHandle, ref long nTotalArchives, ref long nAverageFileSize, ref long nTotalDiskSpaceUsed, ref long nDBSize) { object[] results = Invoke("GetDiskUsageStats", new object[] { stHandle, nTotalArchives, nAverageFileSize, nTotalDiskSpaceUsed, nDBSize }); nTotalArchives = (long)results[1]; nTotalDiskSpaceUsed = (long)results[3]; nDBSize = (long)results[4]; return (bool)results[0]; }
         [SoapDocumentMethod] public bool GetDiskAvailabilityStats(string stHandle, ref long nTotalDiskSpaceAvail, ref string stVolumesAvailable) { object[] results = Invoke("GetDiskAvailabilityStats", new object[] { stHandle, nTotalDiskSpaceAvail, stVolumesAvailable }); nTotalDiskSpaceAvail = (long)results[1]; stVolumesAvailable = (string)results[2]; return (bool)results[0]; }
         [SoapDocumentMethod] public string GetActiveComputers(string stHandle) { return (string)Invoke("GetActiveComputers", new object[] { stHandle })[0]; }
     }

@@ -129,6 +129,9 @@ namespace PritaVan.Tests
         {
             string stHandle = ws.Hello();
             byte[] doc = Encoding.UTF8.GetBytes("%PDF-1.4 water bill");
+            long nArchives = 0, nAverage = 0, nUsed = 0, nDBSize = 0;
+            Assert.True(ws.GetDiskUsageStats(stHandle, ref nArchives, ref nAverage, ref nUsed, ref nDBSize));
+            long nArchivesBefore = nArchives, nUsedBefore = nUsed;
             Assert.True(ws.PutF(stHandle, 100, "bill-1.pdf", doc));
             Assert.False(ws.DoesArchiveExist(stHandle, "bill-1.pdf"));
             Assert.True(ws.MoveTempFileToVault(stHandle, @"C:\Scans\bill-1.pdf"));
@@ -136,6 +139,12 @@ namespace PritaVan.Tests
             Assert.True(ws.DoesArchiveExist(stHandle, "bill-1.pdf"));
             Assert.Equal(doc, ws.GetF(stHandle, 100, "bill-1.pdf"));
             Assert.True(File.Exists(InRunDir(stVault + @"\da-fila.dax")));
+
+            // the stored document counts in the disk figures, beside the database's size
+            Assert.True(ws.GetDiskUsageStats(stHandle, ref nArchives, ref nAverage, ref nUsed, ref nDBSize));
+            Assert.Equal(nArchivesBefore + 1, nArchives);
+            Assert.Equal(nUsedBefore + doc.Length, nUsed);
+            Assert.True(nDBSize > 0);
         }
 
         [Fact]

@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Runtime.InteropServices;
 using System.Threading;
 using PritaVan.Common;
 using PritaVan.Registry;
@@ -25,22 +26,31 @@ namespace PritaVan.Tests
         protected string stStartDir = Directory.GetCurrentDirectory();
         protected int nPort;
 
-        public ServiceFixture()
+        public ServiceFixture() : this(Path.Combine(Path.GetTempPath(), "da-run-" + Guid.NewGuid().ToString("N")))
         {
-            stRunDir = Path.Combine(Path.GetTempPath(), "da-run-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(stRunDir);
             Directory.SetCurrentDirectory(stRunDir);
-
-            stScript = Path.Combine(stTop, "stubs", "iis", "iis.sh");
-
             Install();
+            Start();
+        }
+
+        /// <summary>
+        /// The service of a run folder, on a free port; Start starts it.
+        /// </summary>
+        internal ServiceFixture(string stRunFolder)
+        {
+            stRunDir = stRunFolder;
+            stScript = Path.Combine(stTop, "stubs", "iis", "iis.sh");
 
             TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
             nPort = ((IPEndPoint)listener.LocalEndpoint).Port;
             listener.Stop();
             stUrl = "http://localhost:" + nPort + "/DAWebService/DAWebService.asmx";
+        }
 
+        public void Start()
+        {
             Run("start");
             for (int i = 0; ; i++)
             {
@@ -68,6 +78,8 @@ namespace PritaVan.Tests
             WHSRegistry registry = new WHSRegistry(true);
             registry.WriteAppFolderAndSubFolders(@"C:\Program Files\Digital ArcHound");
             registry.WriteSharedFolderAndVaultFolder(@"D:\shares\Docs", "Docs");
+            Share(registry.GetSharedFolder(), registry.GetSharedFolderUNC());
+            Share(registry.GetCacheFolder(), registry.GetCacheFolderUNC());
 
             Customer trial = new Customer(Handle.SWFam.WHS, Handle.HSType.HEY, new Fingerprint().ToString());
             trial.swtype = Handle.SWType.Server;
@@ -76,11 +88,29 @@ namespace PritaVan.Tests
             trial.Dokie(DateTime.Now);
             registry.WriteLicense(trial.ToString());
 
+            Flush(registry);
+        }
+
+        // the edition's keys and the licence's second copy written out for the service to read at once
+        // (Mono writes a changed key some seconds later, or when the process ends)
+        public static void Flush(WHSRegistry registry)
+        {
             Microsoft.Win32.Registry.LocalMachine.OpenSubKey(registry.stKeyRoot).Flush();
             Microsoft.Win32.Registry.LocalMachine.OpenSubKey(CommonServerRegistry.stAHRegKeyCrypt + registry.stAHRegKeyTemp1).Flush();
         }
 
-        protected void Run(string stCommand)
+        // shared as Windows shares it: \\MACHINE\NAME is the link MACHINE/NAME to the folder
+        protected static void Share(string stFolder, string stName)
+        {
+            Directory.CreateDirectory(Environment.MachineName);
+            symlink(Path.GetFullPath(stFolder), Path.Combine(Environment.MachineName, stName));
+        }
+
+        // libc's symlink, through the Windows path stand-in
+        [DllImport("__Internal")]
+        private static extern int symlink(string stTarget, string stLink);
+
+        public void Run(string stCommand)
         {
             ProcessStartInfo psi = new ProcessStartInfo("bash", "\"" + stScript + "\" " + stCommand);
             psi.UseShellExecute = false;
