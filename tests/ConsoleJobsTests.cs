@@ -160,8 +160,9 @@ namespace PritaVan.Tests
             Assert.True(File.Exists(Path.Combine(share.stPath + @"\Digital ArcHound", "ReadMe.txt")));
             Assert.False(Directory.Exists(stOldVault));
 
-            // the service keeps the vault it started with (it reads the registry once): back to it
+            // the service keeps the vault it started with (it reads the registry once): back to it, with its AutoSave folder
             settings.registry.WriteSharedFolderAndVaultFolder(@"D:\shares\Docs", "Docs");
+            ws.RefreshPaths();
         }
 
         [Fact]

@@ -32,6 +32,9 @@ namespace PritaVan.Tests
             Directory.SetCurrentDirectory(stRunDir);
             Install();
             Start();
+            // the service reads the edition's keys at its first call and keeps them (Mono's registry),
+            // so it reads them now, before a console test writes the console's own
+            new DAWebServiceClient(stUrl).RefreshPaths();
         }
 
         /// <summary>
