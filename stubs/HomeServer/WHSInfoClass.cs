@@ -72,10 +72,10 @@ namespace Microsoft.HomeServer.SDK.Interop.v1
             List<IShareInfo> shares = new List<IShareInfo>();
             if (Directory.Exists(stSharesFolder))
             {
+                Directory.CreateDirectory(Environment.MachineName);
                 foreach (string stPath in Directory.GetDirectories(stSharesFolder))
                 {
                     string stName = System.IO.Path.GetFileName(stPath);
-                    Directory.CreateDirectory(Environment.MachineName);
                     symlink(System.IO.Path.GetFullPath(stPath), System.IO.Path.Combine(Environment.MachineName, stName));
                     shares.Add(new ShareInfo(stName, stPath, Registry.LocalMachine.OpenSubKey(stSharesKey + @"\" + stName)));
                 }
