@@ -43,6 +43,7 @@ namespace PritaVan.Tests
         [SoapDocumentMethod] public bool ConfirmFileIsInVault(string stHandle, string stFileName) { return (bool)Invoke("ConfirmFileIsInVault", new object[] { stHandle, stFileName })[0]; }
         [SoapDocumentMethod] public bool DoesArchiveExist(string stHandle, string stFileName) { return (bool)Invoke("DoesArchiveExist", new object[] { stHandle, stFileName })[0]; }
         [SoapDocumentMethod] public byte[] GetF(string stHandle, int nType, string stFN) { return (byte[])Invoke("GetF", new object[] { stHandle, nType, stFN })[0]; }
+        [SoapDocumentMethod] public bool RemoveArchive(string stHandle, int nItemID, string stFileName) { return (bool)Invoke("RemoveArchive", new object[] { stHandle, nItemID, stFileName })[0]; }
         [SoapDocumentMethod] public DataSet GetArchiveList(string stHandle) { return (DataSet)Invoke("GetArchiveList", new object[] { stHandle })[0]; }
         [SoapDocumentMethod] public bool ExecSQL(string stHandle, string stSQL) { return (bool)Invoke("ExecSQL", new object[] { stHandle, stSQL })[0]; }
         [SoapDocumentMethod] public string GetDelimitedList(string stHandle, string stTableName, string stColumn) { return (string)Invoke("GetDelimitedList", new object[] { stHandle, stTableName, stColumn })[0]; }

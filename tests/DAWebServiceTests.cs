@@ -146,6 +146,17 @@ namespace PritaVan.Tests
             Assert.Equal(nArchivesBefore + 1, nArchives);
             Assert.Equal(nUsedBefore + doc.Length, nUsed);
             Assert.True(nDBSize > 0);
+
+            // names stay inside the cache and the vault: a client's path with / gives its file name, a ..\ name is refused
+            Assert.True(ws.PutF(stHandle, 100, "bill-2.pdf", doc));
+            Assert.True(ws.MoveTempFileToVault(stHandle, "C:/Scans/bill-2.pdf"));
+            Assert.True(ws.RemoveArchive(stHandle, 0, "bill-2.pdf"));
+            Assert.False(ws.PutF(stHandle, 100, @"..\bill-3.pdf", doc));
+            string stBeside = InRunDir(@"\\" + Environment.MachineName + @"\Docs\beside.pdf");
+            File.WriteAllBytes(stBeside, doc);
+            Assert.NotEqual(doc, ws.GetF(stHandle, 100, @"..\beside.pdf"));
+            Assert.False(ws.RemoveArchive(stHandle, 0, @"..\beside.pdf"));
+            Assert.True(File.Exists(stBeside));
         }
 
         [Fact]

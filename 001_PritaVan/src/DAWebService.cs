@@ -579,7 +579,7 @@ public class DAWebService : WebService {
             string stTempDest = "";
 
             try {
-                string[] stFNA = stFileName.Split(new char[] { '\\' });
+                string[] stFNA = stFileName.Split(new char[] { '\\', '/' });
                 stFileName = stFNA[stFNA.Length - 1];
 
                 stTempSource = GetArchiveCacheDirectory(stHandle) + "\\" + stFileName;
@@ -607,7 +607,7 @@ public class DAWebService : WebService {
         if (IsAuthorized(stHandle) && stFileName.Length > 5) {
             string stTemp = "";
             try {
-                string[] stFNA = stFileName.Split(new char[] { '\\' });
+                string[] stFNA = stFileName.Split(new char[] { '\\', '/' });
                 stFileName = stFNA[stFNA.Length - 1];
                 stTemp = GetArchiveVaultDirectory(stHandle) + "\\" + stFileName;
 
@@ -638,7 +638,7 @@ public class DAWebService : WebService {
         bool rv = false;
         if (IsAuthorized(stHandle)) {
             try {
-                string stPath = GetArchiveVaultDirectory(stHandle) + "\\" + stFileName;
+                string stPath = InFolder(GetArchiveVaultDirectory(stHandle), stFileName);
                 rv = File.Exists(stPath);
             } catch (Exception e) {
                 stLastError = e.Message;
@@ -657,10 +657,9 @@ public class DAWebService : WebService {
 
             // Delete the file
             try {
-                string stPath = GetArchiveVaultDirectory(stHandle) + "\\" + stFileName;
+                string stPath = InFolder(GetArchiveVaultDirectory(stHandle), stFileName);
                 if (File.Exists(stPath)) {
                     File.Delete(stPath);
-                    rv = true;
                 }
                 else {
                     rv = false;
@@ -1047,8 +1046,7 @@ public class DAWebService : WebService {
                     FileStream fs = null;
 
                     try {
-                        string stFile = DBM.GetArchiveVaultFolderUNC().TrimEnd(new char[] { '\\' })
-                            + "\\" + stFN;
+                        string stFile = InFolder(DBM.GetArchiveVaultFolderUNC().TrimEnd(new char[] { '\\' }), stFN);
 
                         fs = File.Open(stFile, FileMode.Open, FileAccess.Read);
                         BinaryReader br = new BinaryReader(fs);
@@ -1086,8 +1084,7 @@ public class DAWebService : WebService {
                     FileStream fs = null;
 
                     try {
-                        string stFile = DBM.GetArchiveCacheFolderUNC().TrimEnd(new char[] { '\\' })
-                            + "\\" + stFN;
+                        string stFile = InFolder(DBM.GetArchiveCacheFolderUNC().TrimEnd(new char[] { '\\' }), stFN);
 
                         fs = File.Open(stFile, FileMode.CreateNew, FileAccess.ReadWrite);
                         BinaryWriter bw = new BinaryWriter(fs);
@@ -1255,6 +1252,14 @@ public class DAWebService : WebService {
         }
 
         return stTempFile;
+    }
+
+    // A client's file name joined to a folder; a name with a parent-directory segment would leave it
+    private static string InFolder(string stFolder, string stFN) {
+        if (Array.IndexOf(stFN.Split(new char[] { '\\', '/' }), "..") >= 0) {
+            throw new ArgumentException("The file name leaves its folder: " + stFN);
+        }
+        return stFolder + "\\" + stFN;
     }
 
     // Doubles single quotes so a value can be placed inside a quoted SQL literal
