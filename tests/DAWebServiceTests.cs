@@ -62,6 +62,21 @@ namespace PritaVan.Tests
             Assert.True(new Client(ws.Handshake(cli.ToString())).Bye());
             Assert.True(File.Exists(stSaved));
             Assert.True(File.Exists(InRunDir(stVault + @"\da-cli.dax")));
+
+            // a copy that fails (the saved file immutable) saves nothing, so the next BYE saves the change
+            Process.Start("chattr", "+i \"" + stSaved + "\"").WaitForExit();
+            try
+            {
+                Assert.True(ws.ExecSQL(stHandle, "INSERT INTO UserAccounts (UserName) VALUES ('bye locked')"));
+                ws.Handshake(cli.ToString());
+            }
+            finally
+            {
+                Process.Start("chattr", "-i \"" + stSaved + "\"").WaitForExit();
+            }
+            File.Delete(stSaved);
+            ws.Handshake(cli.ToString());
+            Assert.True(File.Exists(stSaved));
         }
 
         [Fact]

@@ -109,24 +109,23 @@ namespace PritaVan
 
                     try
                     {
+                        // Only a copy made is a save: the count resets, else later changes retry.
+                        retVal = false;
                         if (File.Exists(cpSource))
                         {
                             File.Copy(cpSource, cpDest, true);
                             retVal = true;
+                            nDBChangeCount = 0;
                         }
                     }
                     catch (Exception ex)
                     {
                         stLastError = ex.Message;
                     }
-
-                    // The count resets whenever the insert succeeded, even if the copy failed or
-                    // the source file was missing.
-                    nDBChangeCount = 0;
                 }
                 else
                 {
-                    stLastError = "AutoSave: Could not update the database table.  Autosave failed: " + DBM.stLastError;
+                    stLastError = "AutoSave: Could not update the database table.  Autosave failed: " + DBM.stLastError + stLastError;
                 }
             }
             else
@@ -157,7 +156,7 @@ namespace PritaVan
 
         /// <summary>
         /// Overwrites the active file with the saved copy. The result stays true when no saved copy
-        /// exists.
+        /// exists, and is false when the copy fails.
         /// </summary>
         public bool CopySavedDatabaseToActiveDatabase()
         {
@@ -179,6 +178,7 @@ namespace PritaVan
             catch (Exception ex)
             {
                 stLastError = ex.Message;
+                retVal = false;
             }
 
             nDBChangeCount = 0;
@@ -194,8 +194,8 @@ namespace PritaVan
 
             string cpSource = stAutoSaveDBPath + "\\" + stDBFileName + "b";
             // ArcHoundStore.mdbb is renamed ArcHoundStore_yyyyMMddHHmmss.mdbbr. A second retire
-            // within the same second targets an existing name, so Move throws and the error is
-            // recorded.
+            // within the same second targets an existing name, so Move throws, the error is
+            // recorded and false is returned.
             string cpDest = cpSource.Replace(".mdbb", '_' + System.DateTime.Now.ToString("yyyyMMddHHmmss")) + ".mdbbr";
 
             try
@@ -209,6 +209,7 @@ namespace PritaVan
             catch (Exception ex)
             {
                 stLastError = ex.Message;
+                retVal = false;
             }
 
             return retVal;
