@@ -168,6 +168,7 @@ namespace PritaVan
    }
    catch (Exception x)
    {
+    conn.Close();
     if (x.Message.ToLower().IndexOf("data source") > 0)
     {
      stLastError += "Database Error: Connection or Execution Error.  "; 
@@ -388,7 +389,7 @@ namespace PritaVan
     stSQL += "Notes NVARCHAR(1024), ";
     stSQL += "BusinessFlag BIT, ";
     stSQL += "FileName NVARCHAR(255) ); ";
-    ExecSQL(UC, stSQL);
+    fRetVal = ExecSQL(UC, stSQL);
 
     stSQL = "";
     stSQL += "CREATE TABLE UserAccounts ( ";
@@ -399,20 +400,20 @@ namespace PritaVan
     stSQL += "ReadOnlyAccess BIT, ";
     stSQL += "WriteAccess BIT, ";
     stSQL += "AdminAccess BIT ); ";
-    ExecSQL(UC, stSQL);
+    fRetVal &= ExecSQL(UC, stSQL);
 
     stSQL = "";
     stSQL += "CREATE TABLE Categories ( ";
     stSQL += "CategoryID INT IDENTITY CONSTRAINT CategoryID_pk PRIMARY KEY NOT NULL, ";
     stSQL += "CategoryName NVARCHAR(50) UNIQUE ); ";
-    ExecSQL(UC, stSQL);
+    fRetVal &= ExecSQL(UC, stSQL);
 
     stSQL = "";
     stSQL += "CREATE TABLE Subcategories ( ";
     stSQL += "SubcategoryID INT IDENTITY CONSTRAINT SubCategoryID_pk PRIMARY KEY NOT NULL, ";
     stSQL += "CategoryID INT, ";
     stSQL += "SubcategoryName NVARCHAR(50) ); ";
-    ExecSQL(UC, stSQL);
+    fRetVal &= ExecSQL(UC, stSQL);
 
     stSQL = "";
     stSQL += "CREATE TABLE Contacts ( ";
@@ -424,7 +425,7 @@ namespace PritaVan
     stSQL += "Addr2 NVARCHAR(50), ";
     stSQL += "BusinessPhone NVARCHAR(50), ";
     stSQL += "HomePhone NVARCHAR(50) ); ";
-    ExecSQL(UC, stSQL);
+    fRetVal &= ExecSQL(UC, stSQL);
 
     stSQL = "";
     stSQL += "CREATE TABLE Companies ( ";
@@ -438,7 +439,7 @@ namespace PritaVan
     stSQL += "Zip NVARCHAR(12), ";
     stSQL += "County NVARCHAR(50), ";
     stSQL += "Country NVARCHAR(50) ); ";
-    ExecSQL(UC, stSQL);
+    fRetVal &= ExecSQL(UC, stSQL);
 
     stSQL = "";
     stSQL += "CREATE TABLE AutoSave ( ";
@@ -446,13 +447,12 @@ namespace PritaVan
     stSQL += "DateSaved DATETIME, ";
     stSQL += "SWFamilyID INT, ";
     stSQL += "Notes NVARCHAR(255) ); ";
-    ExecSQL(UC, stSQL);
+    fRetVal &= ExecSQL(UC, stSQL);
 
     stSQL = "";
     stSQL += "ALTER TABLE Archives ADD CONSTRAINT Business_fk ";
     stSQL += "FOREIGN KEY (BusinessID) REFERENCES Companies(CompanyID); ";
     ExecSQL(UC, stSQL);
-    fRetVal = true;
    }
    catch (Exception x)
    {
