@@ -543,7 +543,7 @@ namespace PritaVan.Common
 				foreach (Client c in clients)
 				{
 					ts = dtNow - c.dtTimeStamp;
-					stTime += String.Format("{0}:{1}; ", c.stMachine, ts.Minutes);
+					stTime += String.Format("{0}:{1}; ", c.stMachine, nMaxIdleMinutes - (int)ts.TotalMinutes);
 				}
 			}
 			catch
