@@ -92,6 +92,8 @@ namespace Microsoft.HomeServer.HomeServerConsoleTab.ArcHound
             catch (Exception e)
             {
                 PopupMessage(stTemp + e.Message);
+                registry = new WHSRegistry(true);
+                WebSvcReg = new WHSWebServiceRegistry();
             }
 
             service = new DAWebService();
@@ -172,7 +174,9 @@ namespace Microsoft.HomeServer.HomeServerConsoleTab.ArcHound
                         }
                     }
 
+                    RegKeyAdd.Close();
                 }
+                RegKey.Close();
             }
             catch (Exception e)
             {
@@ -185,8 +189,11 @@ namespace Microsoft.HomeServer.HomeServerConsoleTab.ArcHound
         public bool CheckWebService(string uri)
         {
             bool fWebServiceAvailable = false;
-            WebClient wc = new WebClient();
-            byte[] response = wc.DownloadData(uri);
+            byte[] response;
+            using (WebClient wc = new WebClient())
+            {
+                response = wc.DownloadData(uri);
+            }
             string stResults = System.Text.Encoding.UTF8.GetString(response);
             if (stResults.IndexOf("xml") > -1) { fWebServiceAvailable = true; }
             return fWebServiceAvailable;
@@ -215,7 +222,7 @@ namespace Microsoft.HomeServer.HomeServerConsoleTab.ArcHound
 
             if (!string.IsNullOrEmpty(stRegSharedFolderUNC))
             {
-                stRegSharedFolderUNC.Trim('\\');
+                stRegSharedFolderUNC = stRegSharedFolderUNC.Trim('\\');
             }
             else
             {
@@ -418,9 +425,9 @@ namespace Microsoft.HomeServer.HomeServerConsoleTab.ArcHound
             {
                 ds = service.GetTable(stUnlockCode, stSQL);
             }
-            catch
+            catch (Exception e)
             {
-
+                stLastError = e.Message;
             }
             if (null != ds && ds.Tables.Count > 0)
             {
@@ -702,13 +709,13 @@ namespace Microsoft.HomeServer.HomeServerConsoleTab.ArcHound
                 Trace("Writing To Registry...");
                 if (IsSharedFolderArcHoundFolder(stShare))
                 {
-                    registry.WriteSharedFolderAndVaultFolder(stShare, stName);
+                    fRet = registry.WriteSharedFolderAndVaultFolder(stShare, stName);
                     stShare += "\\" + CommonServerRegistry.stVaultSubFolder;
                     stName += "\\" + CommonServerRegistry.stVaultSubFolder;
                 }
                 else
                 {
-                    registry.WriteSharedFolderAndVaultFolder(stShare + "\\" + stAppFolderNameWHS, stName + "\\" + stAppFolderNameWHS);
+                    fRet = registry.WriteSharedFolderAndVaultFolder(stShare + "\\" + stAppFolderNameWHS, stName + "\\" + stAppFolderNameWHS);
 
                     stShare = stShare + "\\" + stAppFolderNameWHS + "\\" + CommonServerRegistry.stVaultSubFolder;
                     stName = stName + "\\" + stAppFolderNameWHS + "\\" + CommonServerRegistry.stVaultSubFolder;
@@ -772,6 +779,7 @@ namespace Microsoft.HomeServer.HomeServerConsoleTab.ArcHound
             if (CreateSharedDirectory(stSubDir, stShareName, rights, true))
             {
                 stResults = "The Archive Folder has been Shared";
+                fRet = true;
             }
             else
             {
@@ -915,6 +923,7 @@ namespace Microsoft.HomeServer.HomeServerConsoleTab.ArcHound
                 try
                 {
                     Win32Share.MethodStatus res = Win32Share.Create(stDir, stShareName, Win32Share.ShareType.DiskDrive, 10, stShareName, null);
+                    fResult = (Win32Share.MethodStatus.Success == res);
 
                     if (Win32Share.MethodStatus.Success != res)
                     {
@@ -935,9 +944,9 @@ namespace Microsoft.HomeServer.HomeServerConsoleTab.ArcHound
         public string GetArchivesLocation()
         {
             string stVaultFolder = registry.GetVaultFolder();
-            if (stVaultFolder.Length == 0)
+            if (string.IsNullOrEmpty(stVaultFolder))
             {
-                stVaultFolder = stAppFolder.Substring(0, 3) + "...\\" + stAppFolderNameWHS;
+                stVaultFolder = stAppFolder.Substring(0, Math.Min(3, stAppFolder.Length)) + "...\\" + stAppFolderNameWHS;
             }
 
             return stVaultFolder;
