@@ -70,7 +70,7 @@ namespace Microsoft.HomeServer.HomeServerConsoleTab.ArcHound
             SelectSharedFolderDlg dlg = new SelectSharedFolderDlg(settings,fEnableCancel, settings.registry.GetSharedFolderUNC());
 
             
-            if (dlg.ShowDialog() == DialogResult.OK)
+            if (dlg.ShowDialog() == DialogResult.OK && dlg.SelectedShare != null)
             {
                 tbxMoveDestFolder.Text = dlg.SelectedShare.stDesc;
                 // An empty description makes the box look empty, so the share name is kept for
@@ -79,8 +79,6 @@ namespace Microsoft.HomeServer.HomeServerConsoleTab.ArcHound
                 {
                     stName = dlg.SelectedShare.stName;
                 }
-                // The description above is read before this null check, so a null SelectedShare
-                // throws before reaching it.
                 if (dlg.SelectedShare == null || !Directory.Exists(dlg.SelectedShare.stPath))
                 {
                     PopupMessage(WHSSettings.Instance.TxText.MoveDestFolderDoesNotExist);
@@ -90,9 +88,8 @@ namespace Microsoft.HomeServer.HomeServerConsoleTab.ArcHound
                     stDest = dlg.SelectedShare.stPath;
                     stName = dlg.SelectedShare.stName;
                 }
-                // Move Now is enabled whenever a share was picked, even if its path does not
-                // exist; stDest then keeps its earlier value.
-                btnMoveNow.Enabled = ( dlg.SelectedShare != null );
+                // Move Now is enabled only for a share whose path exists, the one stDest now holds.
+                btnMoveNow.Enabled = ( dlg.SelectedShare != null && Directory.Exists(dlg.SelectedShare.stPath) );
             }
             else
             {

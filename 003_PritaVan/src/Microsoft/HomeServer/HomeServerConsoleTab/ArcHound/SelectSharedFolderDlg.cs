@@ -48,21 +48,21 @@ namespace Microsoft.HomeServer.HomeServerConsoleTab.ArcHound
             if (stExistingSharedFolderUNC == null)
                 stExistingSharedFolderUNC = "";
 
-            // The stored path may end in the catalog subfolder; it is removed so the share name
-            // itself is matched.
+            // The stored path may end in the catalog subfolder, and may start with the server; both
+            // are removed so the share name itself is matched.
             if(stExistingSharedFolderUNC.IndexOf(@"\Digital ArcHound") > 0)
                 stExistingSharedFolderUNC = stExistingSharedFolderUNC.Replace(@"\Digital ArcHound", "");
+            stExistingSharedFolderUNC = stExistingSharedFolderUNC.Substring(stExistingSharedFolderUNC.LastIndexOf('\\') + 1);
 
             settings.Trace("SharedFolders: \n" + sharedFolders.ToString());
             settings.Trace("ExistingSharedFolderUNC: '" + stExistingSharedFolderUNC + "'");
+            bool fCheckExistingFolder = false;
             foreach (WHSShare share in sharedFolders.Shares)
             {
 
                 // Shares under a users folder are never listed.
                 if (share.stPath.ToLower().IndexOf(@"\users\") < 0)
                 {
-
-                    bool fCheckExistingFolder = false;
 
                     {
 
@@ -72,8 +72,8 @@ namespace Microsoft.HomeServer.HomeServerConsoleTab.ArcHound
                         {
 
                             // Preference order: the share already in use, then one named like
-                            // "archound", then the first "software" share; a later match of the
-                            // first two kinds replaces an earlier one.
+                            // "archound", then the first "software" share; a later share in use,
+                            // or a later "archound" one while none is in use, replaces an earlier one.
                             if (stExistingSharedFolderUNC.Length > 0 &&
                                 share.stName.ToLower().IndexOf(stExistingSharedFolderUNC.ToLower()) >= 0)
                             {
