@@ -81,14 +81,15 @@ namespace Microsoft.HomeServer.HomeServerConsoleTab.ArcHound
                 bool fReadOnly = false;
                 try
                 {
-                    // If this call fails, the database is shown as read-write and the archive
-                    // location keeps its old value.
+                    // If this call fails, the error is shown, the database is shown as read-write
+                    // and the archive location keeps its old value.
                     fReadOnly = settings.service.IsDatabaseReadOnly(settings.stUnlockCode);
 
                     stArchiveLocation = settings.GetArchivesLocation();
                 }
-                catch
+                catch (Exception e)
                 {
+                    settings.PopupMessage(e.Message);
                 }
 
                 if (fReadOnly)
@@ -114,9 +115,11 @@ namespace Microsoft.HomeServer.HomeServerConsoleTab.ArcHound
                 stServerStatus = settings.TxText.Offline;
                 stServerVersion = settings.TxText.Unknown;
                 stDBStatus = settings.TxText.Unknown;
-                // Offline zeroes the sizes, but the archive counts and archive location keep their
-                // old values.
-                nDBSize = 0;    // have to update stArchiveLocation
+                // Offline zeroes the counts and sizes; Refresh reads the archive location again.
+                nTotalArchives = 0;
+                nAverageFileSize = 0;
+                nTotalDiskSpaceUsed = 0;
+                nDBSize = 0;
                 nTotalDiskSpaceAvail = 0;
             }
         }

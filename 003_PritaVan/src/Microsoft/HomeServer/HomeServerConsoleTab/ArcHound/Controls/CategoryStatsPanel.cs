@@ -36,10 +36,10 @@ namespace Microsoft.HomeServer.HomeServerConsoleTab.ArcHound.Controls
 
                 int nYOffset = 0;
 
-                // With a vertical scrollbar showing, rows are narrowed by eight margins instead of
-                // two so they do not run under the bar; at a margin of 3 that is 24 pixels against
-                // 6.
-                if (this.VScroll)
+                // With a vertical scrollbar showing, or about to show for more rows than fit, rows
+                // are narrowed by eight margins instead of two so they do not run under the bar; at
+                // a margin of 3 that is 24 pixels against 6.
+                if (this.VScroll || (rgRows == null ? 1 : rgRows.Length + 1) * nItemHeight > this.Height)
                 {
                     nOffsetMultiplier = 8;
                 }
@@ -105,8 +105,8 @@ namespace Microsoft.HomeServer.HomeServerConsoleTab.ArcHound.Controls
             {
                 stCategoryList = null;
                 // Items are disposed first because Controls.Clear only removes controls and does
-                // not release their handles.
-                foreach (Control ctl in this.Controls)
+                // not release their handles; a copy is walked, as each Dispose removes its item.
+                foreach (Control ctl in new System.Collections.ArrayList(this.Controls))
                 {
                     if (ctl is CategoryStatsItem)
                     {
