@@ -129,8 +129,7 @@ namespace PritaVan.IIS
 			if (de == null)
 				return null;
 			// The new pool exists only after CommitChanges.
-			DirectoryEntry deAppPool = de.Invoke("Create",
-						new object[] { "IIsApplicationPool", AppPoolName }) as DirectoryEntry;
+			DirectoryEntry deAppPool = de.Children.Add(AppPoolName, "IIsApplicationPool");
 			deAppPool.CommitChanges();
 			return deAppPool;
 		}

@@ -17,8 +17,9 @@ namespace PritaVan.IIS
             public string PortNum = "";
             public string Name = "";
             /// <summary>
-            /// Parses one binding such as "IP:port:host"; the leading colon of an all-addresses
-            /// binding is trimmed first, so ":80:" yields PortNum "80" and Name "".
+            /// Parses one binding such as "IP:port:host" from its last two parts; the leading colon
+            /// of an all-addresses binding is trimmed first, so ":80:" and "127.0.0.1:80:" yield
+            /// PortNum "80" and Name "".
             /// </summary>
             public Port(string stProperties)
             {
@@ -33,8 +34,8 @@ namespace PritaVan.IIS
                     // shows as "Default".
                     if (rgPort.Length >= 2)
                     {
-                        this.PortNum = rgPort[0];
-                        this.Name = rgPort[1];
+                        this.PortNum = rgPort[rgPort.Length - 2];
+                        this.Name = rgPort[rgPort.Length - 1];
                     }
                 }
              

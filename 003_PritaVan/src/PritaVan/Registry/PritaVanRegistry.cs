@@ -723,6 +723,7 @@ namespace PritaVan.Registry
                     // The value itself is read through the helper, not through the key opened
                     // above.
                     stFolder = RegistryHelper.GetRegString(stKeyRoot, stAHRegKeyApplicationFolder);     // for read only
+                    regKey.Close();
                 }
             }
             catch

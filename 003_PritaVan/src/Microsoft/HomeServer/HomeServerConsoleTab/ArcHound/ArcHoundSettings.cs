@@ -95,7 +95,7 @@ namespace Microsoft.HomeServer.HomeServerConsoleTab.ArcHound
 
         private void btnTest_Click(object sender, EventArgs e)
         {
-            string text = this.tbxOut.Text.Replace("  ", " ").Replace("   ", " ");
+            string text = this.tbxOut.Text.Replace("   ", " ").Replace("  ", " ");
             try
             {
                 ArcHoundIIS iis = new ArcHoundIIS();
@@ -150,8 +150,9 @@ namespace Microsoft.HomeServer.HomeServerConsoleTab.ArcHound
                     }
                 }
             }
-            catch (Exception)
+            catch (Exception exception)
             {
+                text = exception.Message;
             }
             if (text.Length == 0)
             {
