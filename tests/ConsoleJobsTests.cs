@@ -80,6 +80,12 @@ namespace PritaVan.Tests
                 Assert.Equal(WHSSettings.stUnassigned, rows[0].Controls["lblStat1"].Text);
                 Control warranties = Array.Find(rows.Find("lblStat1", true), label => label.Text == "Warranties").Parent;
                 Assert.Equal("2", warranties.Controls["lblStatNum1"].Text);
+
+                // a second Refresh disposes every row of the first
+                Control[] rgOldRows = new Control[rows.Count];
+                rows.CopyTo(rgOldRows, 0);
+                tab.RefreshStats();
+                Assert.All(rgOldRows, row => Assert.True(row.IsDisposed));
             }
         }
 
@@ -146,12 +152,33 @@ namespace PritaVan.Tests
             Directory.CreateDirectory(Path.Combine(service.stRunDir, "shares", stShareName));
             WHSShare share = new WHSShares().Shares.Find(s => s.stName == stShareName);
 
+            // the Move dialog's choice: OK with no share selected, then a share whose folder is gone, leave Move Now off
+            string stGone = Path.Combine(service.stRunDir, "shares", "Gone" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(stGone);
+            MoveArchives dlgMove = new MoveArchives(settings, stOldVault, true);
+            MethodInfo miPick = typeof(MoveArchives).GetMethod("btnMoveDestination_Click", BindingFlags.NonPublic | BindingFlags.Instance);
+            using (new DialogAnswers("(none)", "OK"))
+                miPick.Invoke(dlgMove, new object[] { null, EventArgs.Empty });
+            Assert.False(dlgMove.Controls.Find("btnMoveNow", true)[0].Enabled);
+            using (new DialogAnswers(Path.GetFileName(stGone), "OK"))
+            using (Timer timer = new Timer())
+            {
+                timer.Interval = 10;
+                timer.Tick += delegate { timer.Stop(); Directory.Delete(stGone); };
+                timer.Start();
+                miPick.Invoke(dlgMove, new object[] { null, EventArgs.Empty });
+            }
+            Assert.False(dlgMove.Controls.Find("btnMoveNow", true)[0].Enabled);
+
             // as the Move dialog does it (Move is internal to the add-in)
             Type tMove = typeof(WHSSettings).Assembly.GetType("PritaVan.Common.Move");
             object move = Activator.CreateInstance(tMove);
             tMove.GetProperty("SourceDirectory").SetValue(move, stOldVault);
             settings.CreateSubFoldersOnSharedFolder(share.stPath, share.stName);
             tMove.GetProperty("DestinationDirectory").SetValue(move, settings.registry.GetVaultFolder());
+            // the share in use, kept as a full network path, is preselected
+            Microsoft.Win32.Registry.LocalMachine.OpenSubKey(settings.registry.stKeyRoot, true).SetValue(settings.registry.stAHRegKeySharedFolderExternalUNC, @"\\" + Environment.MachineName + @"\" + stShareName + @"\Digital ArcHound");
+            Assert.Equal(stShareName, new SelectSharedFolderDlg(settings, true, "").SelectedShare.stName);
             Assert.True((bool)tMove.GetMethod("MoveNow").Invoke(move, new object[] { pbar, lblStatus, true }));
 
             string stNewVault = share.stPath + @"\Digital ArcHound\Vault";

@@ -2,9 +2,11 @@ extern alias ConsoleAddIn;
 
 using System;
 using System.Data;
+using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using ConsoleAddIn::ArcHound.Controls;
 using ConsoleAddIn::Microsoft.HomeServer.HomeServerConsoleTab.ArcHound;
@@ -86,7 +88,11 @@ namespace PritaVan.Tests
         [Fact]
         public void DisclaimerGuardsTheWebPortsOfTheMetabase()
         {
+            // the second web site bound to an IP address, on the next port
+            string stMetabase = File.ReadAllText("IISMetabase.xml");
+            File.WriteAllText("IISMetabase.xml", Regex.Replace(stMetabase, "(Home Server Web Site</Property>\\s*<Property Name=\"ServerBindings\">)[^<]*", "${1}127.0.0.1:" + (nPort + 1) + ":"));
             ArcHoundSettings tab = Open(false);
+            File.WriteAllText("IISMetabase.xml", stMetabase);
             CheckBox cbxLegalStuff = (CheckBox)tab.Controls["cbxLegalStuff"];
             ComboBox ddlPorts = (ComboBox)tab.Controls["ddlPorts"];
             Assert.False(tab.Controls["btnTest"].Enabled);
@@ -103,6 +109,7 @@ namespace PritaVan.Tests
             Assert.True(settings.DisclaimerAccepted);
             Assert.Contains(stHostAndPort, ddlPorts.Items.Cast<object>().Select(port => port.ToString()));
             Assert.Contains(Environment.MachineName + ":" + nPort, ddlPorts.Items.Cast<object>().Select(port => port.ToString()));
+            Assert.Contains("localhost:" + (nPort + 1), ddlPorts.Items.Cast<object>().Select(port => port.ToString()));
             Assert.True(tab.Controls["btnTest"].Enabled);
 
             cbxLegalStuff.Checked = false;
