@@ -110,6 +110,16 @@ namespace PritaVan.Tests
             Assert.False(blocked.BackupNow(Backup.Type.Full, pbar, lblStatus));
             Assert.Contains(blocked.FilesMissed, missed => missed.stSrc == Path.Combine(stData, "ArcHoundStore.mdb"));
             Assert.DoesNotContain(blocked.FilesMissed, missed => missed.stSrc == Path.Combine(stVault, "lease.pdf"));
+            // the dialog's retry, once the way is clear, succeeds
+            File.Delete(blocked.DestinationDirectory + @"\Data");
+            Assert.True(blocked.BackupNow(Backup.Type.Full, pbar, lblStatus));
+
+            // no data folder set: the documents are still backed up
+            Backup docsOnly = new Backup();
+            docsOnly.SourceDirectory = stVault;
+            docsOnly.DestinationDirectory = @"E:\Backups\DA Backups\DocsOnly";
+            Assert.True(docsOnly.BackupNow(Backup.Type.Full, pbar, lblStatus));
+            Assert.True(File.Exists(Path.Combine(docsOnly.DestinationDirectory, "lease.pdf")));
         }
 
         [Fact]
@@ -133,6 +143,14 @@ namespace PritaVan.Tests
                 Assert.Equal(DialogResult.OK, dlg.DialogResult);
             }
             Assert.Equal("%PDF-1.4 deed", File.ReadAllText(Path.Combine(stVault, "deed.pdf")));
+
+            // a restore of the documents alone needs no data folder
+            File.Delete(Path.Combine(stVault, "deed.pdf"));
+            Restore docsOnly = new Restore("", false);
+            docsOnly.SourceDirectory = backup.DestinationDirectory;
+            docsOnly.DestinationDirectory = stVault;
+            Assert.True(docsOnly.RestoreNow(pbar, lblStatus));
+            Assert.True(File.Exists(Path.Combine(stVault, "deed.pdf")));
         }
 
         [Fact]

@@ -195,6 +195,8 @@ namespace PritaVan
 			{
 				this.tbxRestoreSourceFolder.Text = folderBrowserDialog1.SelectedPath;
 			}
+			else if (this.tbxRestoreSourceFolder.Text.Length == 0)
+				return;
 			if (!System.IO.Directory.Exists(tbxRestoreSourceFolder.Text) || !System.IO.File.Exists(this.tbxRestoreSourceFolder.Text + "\\Data\\" + PritaVan.Registry.ArcHoundRegistry.stOleDbDatabase))
             {
                 this.PopupMessage(WHSSettings.Instance.TxText.RestoreBackupFolderHasNoDB);
@@ -212,7 +214,7 @@ namespace PritaVan
 			string stErrorMessage = "";
 			try
 			{
-				PritaVan.Common.Restore restore = new PritaVan.Common.Restore("", false);
+				PritaVan.Common.Restore restore = new PritaVan.Common.Restore("", true);
 				stErrorMessage = "Restore restore = new Restore (); ";
                 restore.DestinationDirectory = this.stArchiveFolder;
                 restore.DestinationDataDirectory = this.stDBFolder;
@@ -258,6 +260,7 @@ namespace PritaVan
 			}
 			catch (Exception exc)
 			{
+                this.btnCancel.Enabled = true;
                 this.PopupMessage(stErrorMessage + ": " + exc.Message);
 			}
 		}

@@ -54,8 +54,7 @@ namespace PritaVan.Common
         protected string stThousandsFormat = WHSSettings.Instance.TxText.ThousandsFormat;
 
         /// <summary>
-        /// Holds every copy that threw. BackupNow only adds to it and never clears it, so reusing
-        /// an instance carries earlier misses forward.
+        /// Holds every copy that threw in the last BackupNow; each run starts it afresh.
         /// </summary>
         public List<BackupFile> FilesMissed = new List<BackupFile>();
 
@@ -157,6 +156,8 @@ namespace PritaVan.Common
                     stResults = String.Format(WHSSettings.Instance.TxText.BackupProblemCreatingDestFolderFormat, stDestDir, stParent);
                 }
                 catch { }
+                // A retry asks for the requested path again, not for the error text.
+                stDestDir = stParent;
                 return fResult;
             }
 
@@ -165,8 +166,11 @@ namespace PritaVan.Common
             stVaultFiles = Directory.GetFiles(stSourceDir, "*.pdf");
             // All files are taken here, not only PDFs. Both lists are read before copying so the
             // progress bar maximum can cover both loops.
-            stDataFiles = Directory.GetFiles(stSourceDataDir, "*.*");
+            // A data folder that is unset or missing gives no database files.
+            stDataFiles = Directory.Exists(stSourceDataDir) ? Directory.GetFiles(stSourceDataDir, "*.*") : new string[0];
             nNumFilesBackedUp = 0;
+            nNumDatabaseFilesBackedUp = 0;
+            FilesMissed.Clear();
 
             pbar.Step = 1;
             pbar.Minimum = 0;
@@ -248,8 +252,7 @@ namespace PritaVan.Common
                 stResults = e.Message;
             }
 
-            // The result is true only if no copy was added to FilesMissed, including misses left
-            // from earlier runs.
+            // The result is true only if no copy of this run was added to FilesMissed.
             fResult = (FilesMissed.Count == 0);
 
             return fResult;

@@ -86,7 +86,7 @@ namespace PritaVan.Common
 				{
 					nReturn += fileInfo.Length;
 				}
-				else
+				else if (!fArchiveFilesOnly)
 				{
 					nReturn += fileInfo.Length;
 				}
@@ -129,9 +129,11 @@ namespace PritaVan.Common
 			fileCollection = Directory.GetFiles(stSourceDir, "*.pdf");
 
 			string[] fileCollectionDB;
-			fileCollectionDB = Directory.GetFiles(stSourceDataDir, "*.*");
+			// The database files are taken only when the restore was asked to restore them.
+			fileCollectionDB = fRestoreDB ? Directory.GetFiles(stSourceDataDir, "*.*") : new string[0];
 
 			nNumFilesRestored = 0;
+			nNumDatabaseFilesRestored = 0;
 			pbar.Step = 1;
 			pbar.Minimum = 0;
 			// One step per file across both loops, so the bar ends full.
