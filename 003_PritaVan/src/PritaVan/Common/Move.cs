@@ -129,8 +129,8 @@ namespace PritaVan.Common
             }
             catch (Exception ex)
             {
-                // Plain assignment here and in the other outer catches replaces any messages
-                // gathered so far, while the per-file catches append.
+                // Plain assignment here replaces the summary; the later outer catches and the
+                // per-file catches append, so the messages gathered so far stay.
                 stResults = ex.Message;
             }
             
@@ -141,8 +141,9 @@ namespace PritaVan.Common
                 if (Directory.Exists(stAutoSavePath))
                 {
 
-                    // Trim removes backslashes at both ends before exactly one is added back.
-                    stAutoSaveDestDir = this.stDestDir.Trim(new char[] { '\\' }) + @"\" + CommonServerRegistry.stAutoSaveSubFolder;
+                    // TrimEnd removes trailing backslashes before exactly one is added back; the
+                    // leading ones of a \\server\share path stay.
+                    stAutoSaveDestDir = this.stDestDir.TrimEnd(new char[] { '\\' }) + @"\" + CommonServerRegistry.stAutoSaveSubFolder;
                     stAutoSaveDestDir = FolderHelper.GuaranteeFolder(this.stAutoSaveDestDir);
 
                     files = Directory.GetFiles(stAutoSavePath, "*.*");
@@ -162,7 +163,7 @@ namespace PritaVan.Common
             }
             catch (Exception ex)
             {
-                stResults = ex.Message;
+                stResults += ex.Message;
             }
 
             try
@@ -170,7 +171,7 @@ namespace PritaVan.Common
                 string stHistoryPath = stSourceDir + @"\" + CommonServerRegistry.stHistorySubFolder;
                 if (Directory.Exists(stHistoryPath))
                 {
-                    stHistoryDestDir = this.stDestDir.Trim(new char[] { '\\' }) + @"\" + CommonServerRegistry.stHistorySubFolder;
+                    stHistoryDestDir = this.stDestDir.TrimEnd(new char[] { '\\' }) + @"\" + CommonServerRegistry.stHistorySubFolder;
                     stHistoryDestDir = FolderHelper.GuaranteeFolder(this.stHistoryDestDir);
                     files = Directory.GetFiles(stHistoryPath, "*.*");
                     foreach (string file in files)
@@ -189,7 +190,7 @@ namespace PritaVan.Common
             }
             catch (Exception ex)
             {
-                stResults = ex.Message;
+                stResults += ex.Message;
             }    
 
             try
@@ -218,7 +219,7 @@ namespace PritaVan.Common
             }
             catch (Exception ex)
             {
-                stResults = ex.Message;
+                stResults += ex.Message;
             }
 
         
