@@ -5,7 +5,7 @@ using System.Xml;
 
 namespace System.DirectoryServices
 {
-	public class DirectoryEntry
+	public class DirectoryEntry : IDisposable
 	{
 		private string stPath;
 		private XmlElement xeKey;
@@ -100,6 +100,11 @@ namespace System.DirectoryServices
 		{
 			xeKey = null;
 			props = null;
+		}
+
+		public void Dispose()
+		{
+			Close();
 		}
 
 		/// <summary>

@@ -1,12 +1,20 @@
-// Stand-in for the directory search of System.DirectoryServices: with no search root it looks
-// in the domain the machine belongs to, and this machine belongs to none.
+// Stand-in for the directory search of System.DirectoryServices: it looks in the search root's
+// domain, or with none in the domain the machine belongs to, and this machine reaches none.
 using System;
 
 namespace System.DirectoryServices
 {
-	public class DirectorySearcher
+	public class DirectorySearcher : IDisposable
 	{
 		public DirectorySearcher(string filter)
+		{
+		}
+
+		public DirectorySearcher(DirectoryEntry searchRoot, string filter)
+		{
+		}
+
+		public void Dispose()
 		{
 		}
 

@@ -4,9 +4,13 @@ using System.Collections;
 
 namespace System.DirectoryServices
 {
-	public class SearchResultCollection : ReadOnlyCollectionBase
+	public class SearchResultCollection : ReadOnlyCollectionBase, IDisposable
 	{
 		internal SearchResultCollection()
+		{
+		}
+
+		public void Dispose()
 		{
 		}
 	}

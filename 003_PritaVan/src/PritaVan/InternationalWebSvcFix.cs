@@ -68,21 +68,21 @@ namespace PritaVan
             {
                 // The domain is always placed under DC=com, so a domain under another top-level
                 // name cannot be found.
-                DirectoryEntry root = new DirectoryEntry("LDAP://DC=" + strDomain + ",DC=com");
-                // The searcher is given a filter but no search root, so root above is never used
-                // for the search.
-                DirectorySearcher ds = new DirectorySearcher("(CN=" + strGroup + ")");
-                SearchResultCollection results = ds.FindAll();
+                using (DirectoryEntry root = new DirectoryEntry("LDAP://DC=" + strDomain + ",DC=com"))
+                using (DirectorySearcher ds = new DirectorySearcher(root, "(CN=" + strGroup + ")"))
+                using (SearchResultCollection results = ds.FindAll())
                 foreach (SearchResult result in results)
                 {
                     ResultPropertyCollection rpc = result.Properties;
                     foreach (object member in rpc["member"])
                     {
-                        DirectoryEntry ent2 = new DirectoryEntry("LDAP://" + member);
-                        PropertyCollection pc2 = ent2.Properties;
-                        object memberValue = pc2["sAMAccountName"].Value;
-                        if (memberValue != null)
-                            strArray.Add(memberValue.ToString());
+                        using (DirectoryEntry ent2 = new DirectoryEntry("LDAP://" + member))
+                        {
+                            PropertyCollection pc2 = ent2.Properties;
+                            object memberValue = pc2["sAMAccountName"].Value;
+                            if (memberValue != null)
+                                strArray.Add(memberValue.ToString());
+                        }
                     }
                 }
             }
@@ -132,15 +132,11 @@ namespace PritaVan
                 fResult = false;
             }
 
-            // The member names and SIDs are always shown in a message box, even when they are
-            // empty.
-            MessageBox.Show(stNetworkList + "\n\n" + stExpectedMembers);
-
             // see if the library has a user by the name of "Network Service"
             try
             {
                 DirectoryEntry userGroup = new DirectoryEntry("WinNT://" + Environment.MachineName + ",computer");
-                DirectoryEntry user = userGroup.Children.Find("NETWORK SERVICE", "users");
+                DirectoryEntry user = userGroup.Children.Find("NETWORK SERVICE", "user");
                 if (user != null)
                 {
                     // Success is judged only by finding a NETWORK SERVICE entry, not by membership
@@ -168,8 +164,10 @@ namespace PritaVan
             {
                 DirectoryEntry computer = new DirectoryEntry("WinNT://" + Environment.MachineName + ",computer");
 
-                computer.Children.Add("Network Service", "group");
-                computer.CommitChanges();
+                // The new group exists only once its own entry is committed.
+                DirectoryEntry group = computer.Children.Add("Network Service", "group");
+                group.CommitChanges();
+                group.Close();
                 computer.Close();
             }
             catch
@@ -186,21 +184,16 @@ namespace PritaVan
         {
             try
             {
-                DirectoryEntry uEntry = new DirectoryEntry("WinNT://" + Environment.MachineName + ",computer");
-                DirectoryEntry uGroup = uEntry.Children.Find(stGroupName, "group");
-                DirectoryEntry uAccount = uEntry.Children.Find(stAccountName, "user");
-
-                if ((uGroup != null) && (uAccount != null))
+                using (DirectoryEntry uEntry = new DirectoryEntry("WinNT://" + Environment.MachineName + ",computer"))
+                using (DirectoryEntry uGroup = uEntry.Children.Find(stGroupName, "group"))
+                using (DirectoryEntry uAccount = uEntry.Children.Find(stAccountName, "user"))
                 {
-                    // WinNT group Add takes the ADsPath of the account.
-                    uGroup.Invoke("Add", new object[] { uAccount.Path.ToString() });
+                    if ((uGroup != null) && (uAccount != null))
+                    {
+                        // WinNT group Add takes the ADsPath of the account.
+                        uGroup.Invoke("Add", new object[] { uAccount.Path.ToString() });
+                    }
                 }
-
-                // If either Find returns null, the Close calls throw, and the catch below swallows
-                // it.
-                uAccount.Close();
-                uGroup.Close();
-                uEntry.Close();
             }
             catch
             {
