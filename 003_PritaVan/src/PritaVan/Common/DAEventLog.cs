@@ -17,7 +17,7 @@ namespace PritaVan.Common
 			stAppName = stApp;
 
 			// Creating an event source needs administrative rights.
-			if (!EventLog.Exists(stSource))
+			if (!EventLog.SourceExists(stSource))
 				EventLog.CreateEventSource(stSource, stAppName);
 		}
 
