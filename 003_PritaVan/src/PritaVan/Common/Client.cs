@@ -232,7 +232,9 @@ namespace PritaVan.Common
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            // From the same fields as Equals, so equal clients hash alike.
+            return (swfam + ";" + swtype + ";" + stUser.ToLower() + ";" + stMachine.ToLower() + ";" + stIP + ";"
+                + stProcessID + ";" + stFingerprint + ";" + stDomain.ToLower()).GetHashCode();
         }
 
 

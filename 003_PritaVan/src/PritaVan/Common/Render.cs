@@ -74,6 +74,7 @@ namespace PritaVan.Common
             rc.Inflate(-1, -1);
             Brush brush = new LinearGradientBrush(rc, Color.Black, Color.DarkBlue, 45f, true);
             e.Graphics.FillRectangle(brush, rc);
+            brush.Dispose();
         }
 
         protected override void OnRenderDropDownButtonBackground(ToolStripItemRenderEventArgs e)
@@ -88,6 +89,7 @@ namespace PritaVan.Common
             Rectangle rc = new Rectangle(Point.Empty, e.Item.Size);
             Brush brush = new LinearGradientBrush(rc, Color.Black, Color.DarkBlue, 45f, true);
             e.Graphics.FillRectangle(brush, rc);
+            brush.Dispose();
         }
 
         protected override void OnRenderArrow(ToolStripArrowRenderEventArgs e)
@@ -107,6 +109,7 @@ namespace PritaVan.Common
             Rectangle rc = new Rectangle(Point.Empty, e.Item.Size);
             Brush brush = new LinearGradientBrush(rc, Color.Black, Color.DarkBlue, 45f, true);
             e.Graphics.FillRectangle(brush, rc);
+            brush.Dispose();
         }
     }
 }

@@ -222,9 +222,12 @@ namespace PritaVan.Common
                 //
                 // Start decrypting.
                 //
-                int decryptedByteCount = cryptoStream.Read(plainTextBytes,
-                                                            0,
-                                                            plainTextBytes.Length);
+                // A read may return only part of the data, so read until the stream is done.
+                int decryptedByteCount = 0, nRead;
+                while ((nRead = cryptoStream.Read(plainTextBytes,
+                                                  decryptedByteCount,
+                                                  plainTextBytes.Length - decryptedByteCount)) > 0)
+                    decryptedByteCount += nRead;
                 //
                 // Close both streams.
                 //
