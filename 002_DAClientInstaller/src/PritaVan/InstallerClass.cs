@@ -112,8 +112,8 @@ namespace PritaVan
 					FolderHelper.EliminateFolder(stInstallPath + "\\Binder");
 					try
 					{
-						// Only files directly inside Cache count; errors here are ignored, so the
-						// remaining folders are still removed.
+						// Only files directly inside Cache count; an error here keeps the root folder,
+						// and the remaining folders are still removed.
 						if ( System.IO.Directory.Exists(stInstallPath + "\\Cache" ) )
 						{
 							String[] aFiles = System.IO.Directory.GetFiles(stInstallPath + "\\Cache");
@@ -125,6 +125,7 @@ namespace PritaVan
 					}
 					catch
 					{
+						fOkToDeleteCache = false;
 					}
 
 					FolderHelper.EliminateFolder(stInstallPath + "\\Scan");
