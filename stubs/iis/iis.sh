@@ -24,7 +24,7 @@ mkdir -p "$RUN_DIR/iis"
 RUN_DIR=$(cd "$RUN_DIR" && pwd)
 iis=$RUN_DIR/iis
 site=$RUN_DIR/DAWebService
-dll=$top/001_PritaVan/bin/Debug/net48/DAWebService.dll
+dll=$top/DAWebService/bin/Debug/net48/DAWebService.dll
 example=$top/example/bin/Debug/net48/Example.exe
 winpaths=$top/stubs/winpaths/winpaths.so
 db=C:/Inetpub/wwwroot/DAWebService/App_Data/ArcHoundStore.mdb
@@ -49,12 +49,12 @@ start() {
     if stale "$winpaths" "$top/stubs/winpaths"; then
         gcc -shared -fPIC -o "$winpaths" "$top/stubs/winpaths/winpaths.c" -ldl
     fi
-    if stale "$dll" "$top/001_PritaVan" "$top/stubs/Jet" || stale "$example" "$top/example"; then
+    if stale "$dll" "$top/DAWebService" "$top/stubs/Jet" || stale "$example" "$top/example"; then
         dotnet build "$top/example/Example.csproj" -nologo -v q -clp:ErrorsOnly
     fi
 
     mkdir -p "$site/bin"
-    cp "$top/001_PritaVan/site/DAWebService.asmx" "$top/001_PritaVan/site/Web.config" "$site/"
+    cp "$top/DAWebService/site/DAWebService.asmx" "$top/DAWebService/site/Web.config" "$site/"
     cp "$(dirname "$dll")"/*.dll "$site/bin/"
 
     if [ ! -f "$RUN_DIR/$db" ]; then
