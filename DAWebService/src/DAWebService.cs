@@ -806,10 +806,7 @@ public class DAWebService : WebService {
 
     [WebMethodAttribute()]
     public DataSet GetUsers(string stHandle) {
-        DataSet ds = null;
-        ds = GetTable(stHandle, "UserAccounts");
-
-        return ds;
+        return GetTable(stHandle, "UserAccounts");
     }
 
     [WebMethodAttribute()]
@@ -907,7 +904,7 @@ public class DAWebService : WebService {
                 FileInfo[] fis = diArchiveFld.GetFiles("*.pdf");
 
                 // Total Archives
-                nTotalArchives = (long)fis.Length;
+                nTotalArchives = fis.Length;
 
                 //CALC Values
                 foreach (FileInfo fileInfo in fis) {

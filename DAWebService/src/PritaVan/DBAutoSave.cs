@@ -222,9 +222,7 @@ namespace PritaVan
         public string EncodeDateForDB(DateTime dtDateTime)
         {
             string stEncoded = "";
-            string stFormat = stDateTimeFormat;
-
-            string stTemp = dtDateTime.ToString(stFormat);
+            string stTemp = dtDateTime.ToString(stDateTimeFormat);
             stTemp = stTemp.Replace('T', ' ');
 
             if (fSql == true)

@@ -151,8 +151,7 @@ namespace PritaVan
   {
    bool fRetVal = false;
    OleDbConnection conn = new OleDbConnection(stConnectionString);
-   string stQuery = stSQL;
-   OleDbCommand cmd = new OleDbCommand(stQuery, conn);
+   OleDbCommand cmd = new OleDbCommand(stSQL, conn);
    try
    {
     // Create and Open a Connection

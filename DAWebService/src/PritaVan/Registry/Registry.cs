@@ -212,13 +212,11 @@ namespace PritaVan.Registry
         {
             bool retVal = false;
 
-            string stMDBFile = stDBPath;
-
             RegistryKey key = RegistryHelper.GuaranteeRegKey(stKeyRoot);
 
             if (key != null)
             {
-                key.SetValue(stDatabasePathName, stMDBFile);
+                key.SetValue(stDatabasePathName, stDBPath);
                 retVal = true;
             }
 
