@@ -62,7 +62,7 @@ namespace PritaVan
         //---------------------------------------------------------
         public List<string> GetGroupMembers(string strDomain, string strGroup)
         {
-            List<string> strArray = new List<string>();
+            List<string> lisMembers = new List<string>();
 
             try
             {
@@ -76,12 +76,12 @@ namespace PritaVan
                     ResultPropertyCollection rpc = result.Properties;
                     foreach (object member in rpc["member"])
                     {
-                        using (DirectoryEntry ent2 = new DirectoryEntry("LDAP://" + member))
+                        using (DirectoryEntry deMember = new DirectoryEntry("LDAP://" + member))
                         {
-                            PropertyCollection pc2 = ent2.Properties;
-                            object memberValue = pc2["sAMAccountName"].Value;
+                            PropertyCollection propcol = deMember.Properties;
+                            object memberValue = propcol["sAMAccountName"].Value;
                             if (memberValue != null)
-                                strArray.Add(memberValue.ToString());
+                                lisMembers.Add(memberValue.ToString());
                         }
                     }
                 }
@@ -90,7 +90,7 @@ namespace PritaVan
             {
             }
 
-            return strArray;
+            return lisMembers;
         }
 
         //---------------------------------------------------------
@@ -112,17 +112,17 @@ namespace PritaVan
                 DirectoryEntry group = computer.Children.Find("IIS_WPG", "group");
                 // Invoking "members" through the WinNT provider returns the group's members as an
                 // enumerable.
-                object obRetVal = group.Invoke("members", (object[])null);
+                object obRetVal = group.Invoke("members", null);
 
                 foreach (object member in (IEnumerable)obRetVal)
                 {
-                    DirectoryEntry x = new DirectoryEntry(member);
+                    DirectoryEntry deMember = new DirectoryEntry(member);
 
                     // objectSid holds the binary SID, which is converted to its string form for
                     // the list.
-                    string value = new SecurityIdentifier((byte[])x.Properties["objectSid"][0], 0).Value;
-                    stNetworkList += x.Name + ", ";
-                    stExpectedMembers += value.ToString() + ", ";
+                    string stSid = new SecurityIdentifier((byte[])deMember.Properties["objectSid"][0], 0).Value;
+                    stNetworkList += deMember.Name + ", ";
+                    stExpectedMembers += stSid + ", ";
                 }
             }
             catch (Exception ex) 

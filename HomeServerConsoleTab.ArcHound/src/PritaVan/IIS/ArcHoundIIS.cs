@@ -55,8 +55,8 @@ namespace PritaVan.IIS
 			// The same length rule applies; null or short names report false.
 			if (stAppPoolName != null && stAppPoolName.Length > 3)
 			{
-				DirectoryEntry ade = new DirectoryEntry("IIS://localhost/W3SVC/1/ROOT/" + WebServiceName);
-				fReturn = (string)ade.Properties["AppPoolId"].Value == stAppPoolName;
+				DirectoryEntry rootDE = new DirectoryEntry("IIS://localhost/W3SVC/1/ROOT/" + WebServiceName);
+				fReturn = (string)rootDE.Properties["AppPoolId"].Value == stAppPoolName;
 			}
 			return fReturn;
 		}
@@ -102,17 +102,16 @@ namespace PritaVan.IIS
 			if (ServerType != WebServerType.IIS6 && ServerType != WebServerType.IIS7)
 				return null;
 
-			DirectoryEntry AppPool = GetDirectoryEntry("IIS://" + DomainName + "/W3SVC/AppPools");
-			if (AppPool == null)
+			DirectoryEntry deAppPools = GetDirectoryEntry("IIS://" + DomainName + "/W3SVC/AppPools");
+			if (deAppPools == null)
 				return null;
 
 			List<ApplicationPool> lisAppPools = new List<ApplicationPool>();
 			ApplicationPool AppPl;
 
 			// Only the names of direct children are kept.
-			foreach (DirectoryEntry de in AppPool.Children)
+			foreach (DirectoryEntry de in deAppPools.Children)
 			{
-				PropertyCollection propcol = de.Properties;
 				AppPl = new ApplicationPool();
 				AppPl.Name = de.Name;
 				lisAppPools.Add(AppPl);
@@ -136,9 +135,8 @@ namespace PritaVan.IIS
 
 		public DirectoryEntry GetApplicationPool(string AppPoolName)
 		{
-			DirectoryEntry deAppPool = GetDirectoryEntry("IIS://" + DomainName + "/W3SVC/AppPools/"
+			return GetDirectoryEntry("IIS://" + DomainName + "/W3SVC/AppPools/"
 																										+ AppPoolName);
-			return deAppPool;
 		}
 
 		public void SetAppPoolIdentity(string stAppPoolName, AppPoolIdentity nIdentity)
@@ -155,12 +153,8 @@ namespace PritaVan.IIS
 		/// </summary>
 		public int GetAppPoolIdentity(string stAppPoolName)
 		{
-			int nReturn = -1;
-
 			DirectoryEntry deAppPool = GetApplicationPool(stAppPoolName);
-			nReturn = (int)deAppPool.Properties["AppPoolIdentityType"].Value;
-
-			return nReturn;
+			return (int)deAppPool.Properties["AppPoolIdentityType"].Value;
 		}
 
 		/// <summary>
@@ -205,11 +199,9 @@ namespace PritaVan.IIS
 			string stReturn = "";
 			try
 			{
-				DirectoryEntry HomeEmc = new DirectoryEntry(metabasePath);
+				DirectoryEntry de = new DirectoryEntry(metabasePath);
 
-				PropertyCollection propcol = HomeEmc.Properties;
-				string propname = stPropName;
-				foreach (object obj in HomeEmc.Properties[propname])
+				foreach (object obj in de.Properties[stPropName])
 				{
 					if (fShowType)
 						stReturn += string.Format("{0}={1};", obj.ToString(), obj.GetType());
@@ -233,13 +225,13 @@ namespace PritaVan.IIS
 			string stReturn = "Enumerated Properties for " + metabasePath + "\n";
 			try
 			{
-				DirectoryEntry HomeEmc = new DirectoryEntry(metabasePath);
-				PropertyCollection propcol = HomeEmc.Properties;
+				DirectoryEntry de = new DirectoryEntry(metabasePath);
+				PropertyCollection propcol = de.Properties;
 				stReturn += string.Format("\nTotal properties = {0}", propcol.Count);
 				foreach (string propname in propcol.PropertyNames)
 				{
 					stReturn += string.Format("\n{0} =", propname);
-					foreach (object obj in HomeEmc.Properties[propname])
+					foreach (object obj in de.Properties[propname])
 					{
 						stReturn += string.Format("\t{0} \t({1})", obj.ToString(), obj.GetType());
 					}
