@@ -10,7 +10,7 @@ namespace PritaVan.Common
     public class Handle
     {
         /// <summary>
-        /// Handshake phase; not used by the classes shown.
+        /// Handshake phase.
         /// </summary>
         public enum HSType
         {
@@ -85,8 +85,7 @@ namespace PritaVan.Common
         private string Key3 = "SOFTWARE\\Classes\\.arfx";
         private string stProductKey = "";
         /// <summary>
-        /// nDays, dtStamp, the Key fields, stProductKey and fValidated are not read by any code
-        /// shown.
+        /// nDays, dtStamp, the Key fields, stProductKey and fValidated are not read.
         /// </summary>
         private int nDays = 1;
         private DateTime dtStamp = DateTime.Now;
@@ -173,9 +172,7 @@ namespace PritaVan.Common
         {
             CRCTool myCRCTool = new CRCTool(CRCTool.CRCCode.CRC_CCITT);
 
-            String stCRC = myCRCTool.GetCRC(stText).ToString();
-            
-            return stCRC;
+            return myCRCTool.GetCRC(stText).ToString();
         }
 
         //-------------------------------------------------------

@@ -15,19 +15,19 @@ namespace PritaVan.Common
         /// </summary>
         public static string GetSizeWithUnits(long nSize)
         {
-            string stResult = "{0} {1}";
+            string stFormat = "{0} {1}";
             string stUnits = "MB";
             string stReturn = "";
 
             // Get size in MBytes
-            long nTemp = nSize / (1024 * 1024);
+            long nSizeMB = nSize / (1024 * 1024);
 
-            if (nTemp > 1024)
+            if (nSizeMB > 1024)
             {
-                nSize = nTemp / 1024;
+                nSize = nSizeMB / 1024;
                 stUnits = "GB";
             }
-            else if (nTemp < 1)
+            else if (nSizeMB < 1)
             {
                 nSize = nSize / 1024;
                 stUnits = "KB";
@@ -40,7 +40,7 @@ namespace PritaVan.Common
                 stUnits = "MB";
             }
 
-            stReturn = string.Format(stResult, nSize.ToString(stThousandsFormat), stUnits);
+            stReturn = string.Format(stFormat, nSize.ToString(stThousandsFormat), stUnits);
 
             return stReturn;
         }

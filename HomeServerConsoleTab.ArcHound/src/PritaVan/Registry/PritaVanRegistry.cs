@@ -63,12 +63,11 @@ namespace PritaVan.Registry
         public bool WriteDatabasePath( string stDBPath)
         {
             bool fStatus = false;
-            string stPropertyName = stDBPath;
 
             RegistryKey regKey = RegistryHelper.GuaranteeRegKey(stKeyRoot);
             if (regKey != null)
             {
-                regKey.SetValue(stDatabasePathName, stPropertyName);
+                regKey.SetValue(stDatabasePathName, stDBPath);
                 fStatus = true;
             }
             return fStatus;
