@@ -82,86 +82,85 @@ namespace Microsoft.HomeServer.HomeServerConsoleTab.ArcHound
 
         private void btnSetCategoriesLanguage_Click(object sender, EventArgs e)
         {
-            CategoryLanguagesText text = new CategoryLanguagesText();
+            CategoryLanguagesText languagesText = new CategoryLanguagesText();
             if (this.ddlDefaultCategoryLanguage.Text.IndexOf("EN-") >= 0)
             {
-                text.TranslateGermanToEnglish();
+                languagesText.TranslateGermanToEnglish();
             }
             else if (this.ddlDefaultCategoryLanguage.Text.IndexOf("DE-") >= 0)
             {
-                text.TranslateEnglishToGerman();
+                languagesText.TranslateEnglishToGerman();
             }
         }
 
         private void btnTest_Click(object sender, EventArgs e)
         {
-            string text = this.tbxOut.Text.Replace("   ", " ").Replace("  ", " ");
+            string stText = this.tbxOut.Text.Replace("   ", " ").Replace("  ", " ");
             try
             {
                 ArcHoundIIS iis = new ArcHoundIIS();
-                if (text.ToLower().IndexOf("get ") == 0)
+                if (stText.ToLower().IndexOf("get ") == 0)
                 {
                     char[] separator = new char[] { ' ' };
-                    string str2 = text.Split(separator)[1].ToLower();
-                    switch (str2)
+                    string stSubCommand = stText.Split(separator)[1].ToLower();
+                    switch (stSubCommand)
                     {
                         case "enum":
-                            text = iis.Enumerate(text.Split(separator)[2]);
-                            text = text.Replace("\n", "\r\n");
+                            stText = iis.Enumerate(stText.Split(separator)[2]);
+                            stText = stText.Replace("\n", "\r\n");
                             break;
                         case "website":
-                            text = iis.EnumerateWebsite(int.Parse(text.Split(separator)[2]));
-                            text = text.Replace("\n", "\r\n");
+                            stText = iis.EnumerateWebsite(int.Parse(stText.Split(separator)[2]));
+                            stText = stText.Replace("\n", "\r\n");
                             break;
                         case "websites":
-                            text = iis.EnumerateWebW3SVC();
-                            text = text.Replace("\n", "\r\n");
+                            stText = iis.EnumerateWebW3SVC();
+                            stText = stText.Replace("\n", "\r\n");
                             break;
                         case "property":
-                            text = iis.GetProperty(text.Split(separator)[2], text.Split(separator)[3], false).Replace("\n", "\r\n").Replace(";", "\r\n");
+                            stText = iis.GetProperty(stText.Split(separator)[2], stText.Split(separator)[3], false).Replace("\n", "\r\n").Replace(";", "\r\n");
                             break;
                         case "propertytype":
-                            text = iis.GetProperty(text.Split(separator)[2], text.Split(separator)[3], true);
+                            stText = iis.GetProperty(stText.Split(separator)[2], stText.Split(separator)[3], true);
                             break;
                     }
                 }
-                if (text.ToLower().IndexOf("use ") == 0)
+                if (stText.ToLower().IndexOf("use ") == 0)
                 {
-                    char[] chArray2 = new char[] { ' ' };
-                    string str3 = text.Split(chArray2)[1].ToLower();
-                    string fromServerName = "";
-                    str3 = str3.Replace(WHSSettings.stLocalHost + ":80", "default");
-                    string str4 = str3;
-                    if ((str4 != null) && (str4 == "default"))
+                    char[] separator = new char[] { ' ' };
+                    string stUseServer = stText.Split(separator)[1].ToLower();
+                    string stServerNameAndPort = "";
+                    stUseServer = stUseServer.Replace(WHSSettings.stLocalHost + ":80", "default");
+                    if (stUseServer == "default")
                     {
-                        fromServerName = WHSSettings.stLocalHost;
+                        stServerNameAndPort = WHSSettings.stLocalHost;
                     }
                     else
                     {
-                        fromServerName = str3;
+                        stServerNameAndPort = stUseServer;
                     }
-                    this.settings.SetServerNameAndPort(fromServerName);
-                    bool flag = this.settings.HandshakeWithTheServer(null);
-                    text = flag ? "Online" : "Not Found";
-                    WHSSettings.fSettingsServerNameOK = flag;
-                    if (flag)
+                    this.settings.SetServerNameAndPort(stServerNameAndPort);
+                    bool fOnline = this.settings.HandshakeWithTheServer(null);
+                    stText = fOnline ? "Online" : "Not Found";
+                    WHSSettings.fSettingsServerNameOK = fOnline;
+                    if (fOnline)
                     {
-                        this.settings.registry.WebServiceNameAndPort = fromServerName;
+                        this.settings.registry.WebServiceNameAndPort = stServerNameAndPort;
                     }
                 }
             }
             catch (Exception exception)
             {
-                text = exception.Message;
+                stText = exception.Message;
             }
-            if (text.Length == 0)
+            if (stText.Length == 0)
             {
                 foreach (IISWebSites.Port port in this.websites.WebPorts)
                 {
-                    text = text + port.Name + ":" + port.PortNum + "\r\n";
+                    stText = stText + port.Name + ":" + port.PortNum + "\r\n";
                 }
             }
-            this.tbxOut.Text = text;
+            this.tbxOut.Text = stText;
         }
 
         private void cbxDiagnostics_CheckedChanged(object sender, EventArgs e)
@@ -173,44 +172,44 @@ namespace Microsoft.HomeServer.HomeServerConsoleTab.ArcHound
         {
             if (this.cbxLegalStuff.Checked)
             {
-                bool flag = this.settings.DisclaimerAccepted;
+                bool fDisclaimerAccepted = this.settings.DisclaimerAccepted;
                 string stServerNameAndPort = this.settings.registry.WebServiceNameAndPort;
-                if (!flag)
+                if (!fDisclaimerAccepted)
                 {
                     Disclaimer disclaimer = new Disclaimer {
-                        UserAgreement = flag
+                        UserAgreement = fDisclaimerAccepted
                     };
                     disclaimer.ShowDialog();
-                    flag = disclaimer.UserAgreement;
-                    this.settings.DisclaimerAccepted = flag;
-                    if (!flag)
+                    fDisclaimerAccepted = disclaimer.UserAgreement;
+                    this.settings.DisclaimerAccepted = fDisclaimerAccepted;
+                    if (!fDisclaimerAccepted)
                     {
                         this.cbxLegalStuff.Checked = false;
                     }
                 }
-                if (flag)
+                if (fDisclaimerAccepted)
                 {
                     string machineName = Environment.MachineName;
                     this.ddlPorts.Items.Clear();
                     this.ddlPorts.Items.Add(new IISWebSites.Port("", ""));
-                    foreach (IISWebSites.Port port2 in this.websites.WebPorts)
+                    foreach (IISWebSites.Port port in this.websites.WebPorts)
                     {
-                        if (port2.Name.Length == 0)
+                        if (port.Name.Length == 0)
                         {
-                            port2.Name = WHSSettings.stLocalHost;
-                            this.ddlPorts.Items.Add(port2);
+                            port.Name = WHSSettings.stLocalHost;
+                            this.ddlPorts.Items.Add(port);
                         }
                     }
-                    foreach (IISWebSites.Port port3 in this.websites.WebPorts)
+                    foreach (IISWebSites.Port port in this.websites.WebPorts)
                     {
-                        if (port3.Name == WHSSettings.stLocalHost)
+                        if (port.Name == WHSSettings.stLocalHost)
                         {
-                            this.ddlPorts.Items.Add(new IISWebSites.Port(port3.PortNum, machineName));
+                            this.ddlPorts.Items.Add(new IISWebSites.Port(port.PortNum, machineName));
                         }
                     }
                     foreach (object current in this.ddlPorts.Items)
                     {
-                        if ((current is IISWebSites.Port) && (((IISWebSites.Port) current).ToString() == stServerNameAndPort))
+                        if ((current is IISWebSites.Port) && (current.ToString() == stServerNameAndPort))
                         {
                             this.ddlPorts.SelectedItem = current;
                         }
@@ -403,8 +402,7 @@ namespace Microsoft.HomeServer.HomeServerConsoleTab.ArcHound
             this.ddlDefaultCategoryLanguage.AutoCompleteSource = AutoCompleteSource.ListItems;
             this.ddlDefaultCategoryLanguage.DropDownStyle = ComboBoxStyle.DropDownList;
             this.ddlDefaultCategoryLanguage.FormattingEnabled = true;
-            object[] items = new object[] { manager.GetString("ddlDefaultCategoryLanguage.Items"), manager.GetString("ddlDefaultCategoryLanguage.Items1") };
-            this.ddlDefaultCategoryLanguage.Items.AddRange(items);
+            this.ddlDefaultCategoryLanguage.Items.AddRange(new object[] { manager.GetString("ddlDefaultCategoryLanguage.Items"), manager.GetString("ddlDefaultCategoryLanguage.Items1") });
             manager.ApplyResources(this.ddlDefaultCategoryLanguage, "ddlDefaultCategoryLanguage");
             this.ddlDefaultCategoryLanguage.Name = "ddlDefaultCategoryLanguage";
             manager.ApplyResources(this.btnSetCategoriesLanguage, "btnSetCategoriesLanguage");
@@ -460,9 +458,9 @@ namespace Microsoft.HomeServer.HomeServerConsoleTab.ArcHound
         {
             base.OnLoad(e);
             this.settings = WHSSettings.GetInstance("causecrash");
-            string str = this.settings.GetArchivesLocation();
-            this.tbxVaultFolder.Text = str;
-            this.tbxHistoryFolder.Text = str + @"\" + CommonServerRegistry.stHistorySubFolder;
+            string stVaultFolder = this.settings.GetArchivesLocation();
+            this.tbxVaultFolder.Text = stVaultFolder;
+            this.tbxHistoryFolder.Text = stVaultFolder + @"\" + CommonServerRegistry.stHistorySubFolder;
             this.tbxCacheFolder.Text = this.settings.registry.GetCacheFolder();
             this.tbxDataFolder.Text = this.settings.WebSvcReg.stDatabasePathValue;
             this.websites = new IISWebSites();
