@@ -88,8 +88,7 @@ namespace Microsoft.HomeServer.HomeServerConsoleTab.ArcHound
 
         public DataRow [] GetCategories()
         {
-            DataRow[] arr = dtCats.Select();
-            return arr;
+            return dtCats.Select();
         }
 
         /// <summary>

@@ -100,9 +100,9 @@ namespace Microsoft.HomeServer.HomeServerConsoleTab.ArcHound
                 settings.Trace("Creating Temp Cache Directory Share");
                 settings.CreateTempCacheDirectoryShare();
             }
-            catch (Exception e2)
+            catch (Exception e)
             {
-                settings.Trace("Error determining archive target location. " + e2.Message);
+                settings.Trace("Error determining archive target location. " + e.Message);
                 // Any failure in folder or share setup is rethrown as InstallException, which
                 // makes the installer framework roll back the install.
                 throw new InstallException("Problem detected during installation (archive target).");
@@ -151,9 +151,9 @@ namespace Microsoft.HomeServer.HomeServerConsoleTab.ArcHound
                 // A failed integrity check is only traced; installation carries on.
                 settings.IntegrityCheck();
             }
-            catch (Exception e3)
+            catch (Exception e)
             {
-                settings.Trace("Integrity Check Failed: " + e3.Message);
+                settings.Trace("Integrity Check Failed: " + e.Message);
             }
 
             settings.Trace("Ensuring the DAAppPool is Created");
@@ -166,7 +166,7 @@ namespace Microsoft.HomeServer.HomeServerConsoleTab.ArcHound
             stCurrentLanguage = CultureInfo.InstalledUICulture.EnglishName;
             IntlDlg IntlDialog = new IntlDlg();
             IntlDialog.Version = stCurrentLanguage;
-            bool error = IntlDialog.fEnglish;
+            bool fEnglish = IntlDialog.fEnglish;
 
             // Final comments to the user
             FinalThoughts ThoughtsDlg = new FinalThoughts();

@@ -161,17 +161,17 @@ namespace Microsoft.HomeServer.HomeServerConsoleTab.ArcHound
             // Repaints before and after the modal box so progress text is not left stale behind
             // it.
             this.Update();
-            bool w = MessageBox.Show(this, stMessage, WHSSettings.stProductTitle, MessageBoxButtons.OK) == DialogResult.OK;
+            bool fRet = MessageBox.Show(this, stMessage, WHSSettings.stProductTitle, MessageBoxButtons.OK) == DialogResult.OK;
             this.Update();
-            return w;
+            return fRet;
         }
 
         public bool AskQuestion(string stMessage)
         {
             this.Update();
-            bool w = MessageBox.Show(this, stMessage, WHSSettings.stProductTitle, MessageBoxButtons.YesNo) == DialogResult.Yes;
+            bool fRet = MessageBox.Show(this, stMessage, WHSSettings.stProductTitle, MessageBoxButtons.YesNo) == DialogResult.Yes;
             this.Update();
-            return w;
+            return fRet;
         }
     }
 }

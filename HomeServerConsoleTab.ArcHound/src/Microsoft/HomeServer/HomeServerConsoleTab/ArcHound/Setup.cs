@@ -19,8 +19,8 @@ namespace Microsoft.HomeServer.HomeServerConsoleTab.ArcHound
         /// </summary>
         public void GetShares()
         {
-            WHSInfoClass OB = new WHSInfoClass();
-            System.Array shareData = (System.Array)OB.GetShareInfo();
+            WHSInfoClass info = new WHSInfoClass();
+            System.Array shareData = info.GetShareInfo();
             foreach(IShareInfo entry in shareData)
             {
                 System.Console.WriteLine("Name: " + entry.Name);
@@ -37,9 +37,9 @@ namespace Microsoft.HomeServer.HomeServerConsoleTab.ArcHound
         /// </summary>
         public void GetClientComputers()
         {
-            WHSInfoClass OB = new WHSInfoClass();
-            System.Array shareData = (System.Array)OB.GetClientComputerInfo();
-            foreach (IComputerInfo entry in shareData)
+            WHSInfoClass info = new WHSInfoClass();
+            System.Array computerData = info.GetClientComputerInfo();
+            foreach (IComputerInfo entry in computerData)
             {
                 System.Console.WriteLine("Computer: {0}", entry.ComputerName);
                 System.Console.WriteLine("Description: {0}", entry.Description);

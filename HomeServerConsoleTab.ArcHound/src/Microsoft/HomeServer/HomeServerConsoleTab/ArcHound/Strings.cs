@@ -111,10 +111,10 @@ namespace Microsoft.HomeServer.HomeServerConsoleTab.ArcHound
         /// </summary>
         public void LoadFromResources(ResourceManager LanguageRM)
         {
-            TranslateAll2(LanguageRM);
+            TranslateAll(LanguageRM);
         }
 
-        public virtual void TranslateAll2(ResourceManager LanguageRM)
+        public virtual void TranslateAll(ResourceManager LanguageRM)
         {
             Type myType = typeof(Strings);
            

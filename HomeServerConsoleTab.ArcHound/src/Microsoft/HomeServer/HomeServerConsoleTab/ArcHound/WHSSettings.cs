@@ -1098,7 +1098,7 @@ namespace Microsoft.HomeServer.HomeServerConsoleTab.ArcHound
                         try
                         {
                             nID = dawp.GetAppPoolIdentity(stName);
-                            if (1 != nID)
+                            if ((int)AppPoolIdentity.LocalSystem != nID)
                             {
                                 dawp.SetAppPoolIdentity(stName, AppPoolIdentity.LocalSystem);
                             }

@@ -44,7 +44,7 @@ namespace Microsoft.HomeServer.HomeServerConsoleTab.ArcHound
             // The local SDK list is read first, but its results are overwritten later by
             // LoadActiveComputers.
             Array arrComputers = info.GetClientComputerInfo();
-            int nInactive = 0;
+            int nOnline = 0;
 
             // populdate computer status
             stComputers = "";
@@ -52,16 +52,15 @@ namespace Microsoft.HomeServer.HomeServerConsoleTab.ArcHound
             foreach (IComputerInfo entry in arrComputers)
             {
                 nTotalUsers++;
-                // IsOnline is added as an integer, so this counts online computers even though the
-                // variable is named for inactive ones.
-                nInactive += entry.IsOnline;
+                // IsOnline is added as an integer, so this counts online computers.
+                nOnline += entry.IsOnline;
                 stComputers += entry.ComputerName + " ";
             }
             // The results of Replace and Trim are thrown away, because strings cannot be changed
             // in place.
             stComputers.Replace("\\", "");
             stComputers.Trim();
-            nActiveUsers = nInactive;
+            nActiveUsers = nOnline;
             
             LoadVolumeStats();
             // Everything before the first " D" is dropped. If " D" is not found, IndexOf gives -1
